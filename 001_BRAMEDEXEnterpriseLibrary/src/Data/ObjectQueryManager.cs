@@ -145,6 +145,44 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             return list;
         }
 
+        /// <summary>
+        /// The first result set is read through the procedure's mappings, then each cursor, in
+        /// order, reads the next result set through its own; every row gives one object per
+        /// mapping.
+        /// </summary>
+        protected override IList ExecuteStoredProcedureByNameHelper(Database database, string storedProcedureId, object inputObject, bool recursive)
+        {
+            IList list = new ArrayList();
+            ObjectStoredProcedure storedProcedure = ResolveStoredProcedureMappings(GetStoredProcedure(storedProcedureId));
+            using (DbCommand sprocCommand = PrepareStoredProcedureCommandInputs(database, storedProcedure, inputObject))
+            {
+                using (IDataReader reader = database.ExecuteReader(sprocCommand))
+                {
+                    ReadResultSet(database, reader, storedProcedure.Mappings, recursive, list);
+                    foreach (ObjectStoredProcedureCursor cursor in storedProcedure.Cursors)
+                    {
+                        if (!reader.NextResult())
+                        {
+                            break;
+                        }
+                        ReadResultSet(database, reader, cursor.Mappings, recursive, list);
+                    }
+                }
+            }
+            return list;
+        }
+
+        private void ReadResultSet(Database database, IDataReader reader, List<ObjectSqlMapping> mappings, bool recursive, IList list)
+        {
+            while (reader.Read())
+            {
+                foreach (ObjectSqlMapping mapping in mappings)
+                {
+                    list.Add(GetObjectFromReaderPosition(database, reader, mapping, recursive));
+                }
+            }
+        }
+
         public override DataSet ExecuteDatasetStoredProcedureByName(Database database, string storedProcedureId, object inputObject)
         {
             ObjectStoredProcedure storedProcedure = ResolveStoredProcedureMappings(GetStoredProcedure(storedProcedureId));

@@ -8,8 +8,6 @@ using System.Reflection;
 
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using BRAMEDEX.Common;
-using BRAMEDEX.EnterpriseLibrary.Configuration;
-using Microsoft.Practices.EnterpriseLibrary.Data.Sql;
 
 namespace BRAMEDEX.EnterpriseLibrary.Data
 {

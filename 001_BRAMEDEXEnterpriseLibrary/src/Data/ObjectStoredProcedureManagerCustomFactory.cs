@@ -61,6 +61,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                 foreach (CursorMappingData cursorMappingData in storedProcedureData.Cursors)
                 {
                     ObjectStoredProcedureCursor objectSqlMappingCursor = new ObjectStoredProcedureCursor(cursorMappingData.Name);
+                    objectSqlMappingCursor.Mappings = new List<ObjectSqlMapping>();
                     foreach (MappingReferenceData mappingReferenceData in cursorMappingData.Mappings)
                     {
                         ObjectSqlMapping objectSqlMapping = new ObjectSqlMapping(mappingReferenceData.ObjectId, mappingReferenceData.Name);

@@ -5,6 +5,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Messaging
 	using System.Reflection;
 	using BRAMEDEX.EnterpriseLibrary.Common.Logging;
 	using BRAMEDEX.EnterpriseLibrary.Naming;
+	using BRAMEDEX.EnterpriseLibrary.Naming.Factories;
 
 	/// <summary>
 	/// <p>Provides the functionality of processing messages from a message queue. </p>

@@ -180,7 +180,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 			ComponentInitializer initializer = new ComponentInitializer();
 		
 			initializer.Name = node.Attributes["name"].Value;
-			initializer.Type = ComponentValueType.TEXT;
+			initializer.Type = ComponentInitializer.TYPE_VALUE;
 		
 			if( node.HasChildNodes )
 			{
@@ -198,7 +198,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 					if( referenceNode != null )
 					{
 						initializer.Value = referenceNode.InnerText;
-						initializer.Type = ComponentValueType.REFERENCE;
+						initializer.Type = ComponentInitializer.TYPE_REF;
 					}
 					else
 					{

@@ -33,7 +33,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 				// they are resolved to plain type-name strings before the generic type is built.
 				string colType = (string) GetStringDefinedObject(ctx, (string) initializer.GenericType, typeof(string));
 				string valType = (string) GetStringDefinedObject(ctx, (string) initializer.GenericValueType, typeof(string));
-				if (initializer.Type == GenericCollectionType.GenericList) {
+				if (initializer.Type == GenericCollectionInitializer.TYPE_LIST) {
 					object newList = ObjectFactory.CreateGenericList(colType, valType);
 					foreach (object entry in initializer.Entries) {
 						// Each entry is converted by its own shape: nested initializers and
@@ -49,7 +49,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 					}
 					return newList;
 				}
-				else if (initializer.Type == GenericCollectionType.GenericDictionary) {
+				else if (initializer.Type == GenericCollectionInitializer.TYPE_DICTIONARY) {
 					// A key type is needed only for dictionaries, so it is resolved here and not
 					// with the other two types.
 					string keyType = (string) GetStringDefinedObject(ctx, (string) initializer.GenericKeyType, typeof(string));
@@ -172,7 +172,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 			// Reference initializers are looked up in the naming context and may throw
 			// CircularReferenceException or ResourceInitializationException to the caller, which
 			// decides whether to defer, null or drop the value.
-			if (args.Type == ComponentInitializerType.Reference) {
+			if (args.Type == ComponentInitializer.TYPE_REF) {
 				return ComponentObjectFactory.GetReferencedObjectFromComponentInitializer(args, ctx);
 			}
 			else {
@@ -514,22 +514,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 
 
     #region exceptions
-    /// <summary>
-    /// Thrown during reference lookup when an object under construction is reached again through
-    /// its own references.
-    /// </summary>
-    public class CircularReferenceException: Exception {
-        public CircularReferenceException() {
-
-        }
-        public CircularReferenceException(string message): base(message) {
-
-        }
-        public CircularReferenceException(string message, Exception inner): base(message, inner) {
-
-        }
-    }
-
     public class ResourceNotFoundException: NamingException {
         public ResourceNotFoundException(): base() {
         }

@@ -1,0 +1,138 @@
+// Stand-in for Microsoft Enterprise Library's Data block (served by no registry): a database over
+// a connection string and an ADO.NET provider factory, with the members this project calls.
+using System;
+using System.Configuration;
+using System.Data;
+using System.Data.Common;
+using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
+
+namespace Microsoft.Practices.EnterpriseLibrary.Data
+{
+    public abstract class Database
+    {
+        private readonly string connectionString;
+        private readonly DbProviderFactory dbProviderFactory;
+
+        protected Database(string connectionString, DbProviderFactory dbProviderFactory)
+        {
+            this.connectionString = connectionString;
+            this.dbProviderFactory = dbProviderFactory;
+        }
+
+        public string ConnectionString
+        {
+            get { return connectionString; }
+        }
+
+        public DbProviderFactory DbProviderFactory
+        {
+            get { return dbProviderFactory; }
+        }
+
+        public virtual DbConnection CreateConnection()
+        {
+            DbConnection connection = dbProviderFactory.CreateConnection();
+            connection.ConnectionString = connectionString;
+            return connection;
+        }
+
+        public virtual string BuildParameterName(string name)
+        {
+            return name;
+        }
+
+        protected virtual int UserParametersStartIndex()
+        {
+            return 0;
+        }
+
+        protected abstract void DeriveParameters(DbCommand discoveryCommand);
+
+        public DbCommand GetSqlStringCommand(string query)
+        {
+            return CreateCommand(CommandType.Text, query);
+        }
+
+        public DbCommand GetStoredProcCommand(string storedProcedureName)
+        {
+            return CreateCommand(CommandType.StoredProcedure, storedProcedureName);
+        }
+
+        private DbCommand CreateCommand(CommandType commandType, string commandText)
+        {
+            DbCommand command = dbProviderFactory.CreateCommand();
+            command.CommandType = commandType;
+            command.CommandText = commandText;
+            return command;
+        }
+
+        public void AddInParameter(DbCommand command, string name, DbType dbType, object value)
+        {
+            DbParameter parameter = command.CreateParameter();
+            parameter.ParameterName = BuildParameterName(name);
+            parameter.DbType = dbType;
+            parameter.Direction = ParameterDirection.Input;
+            parameter.Value = value ?? DBNull.Value;
+            command.Parameters.Add(parameter);
+        }
+
+        /// <summary>The reader closes its connection when it is closed.</summary>
+        public virtual IDataReader ExecuteReader(DbCommand command)
+        {
+            DbConnection connection = CreateConnection();
+            connection.Open();
+            try
+            {
+                command.Connection = connection;
+                return command.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                connection.Close();
+                throw;
+            }
+        }
+
+        public virtual DataSet ExecuteDataSet(DbCommand command)
+        {
+            using (DbConnection connection = CreateConnection())
+            {
+                command.Connection = connection;
+                DbDataAdapter adapter = dbProviderFactory.CreateDataAdapter();
+                adapter.SelectCommand = command;
+                DataSet dataSet = new DataSet();
+                adapter.Fill(dataSet);
+                return dataSet;
+            }
+        }
+
+        public virtual int ExecuteNonQuery(DbCommand command, DbTransaction transaction)
+        {
+            command.Connection = transaction.Connection;
+            command.Transaction = transaction;
+            return command.ExecuteNonQuery();
+        }
+    }
+
+    /// <summary>Builds a database of the type that carries the DatabaseAssemblerAttribute.</summary>
+    public interface IDatabaseAssembler
+    {
+        Database Assemble(string name, ConnectionStringSettings connectionStringSettings, IConfigurationSource configurationSource);
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DatabaseAssemblerAttribute : Attribute
+    {
+        private readonly Type assemblerType;
+
+        public DatabaseAssemblerAttribute(Type assemblerType)
+        {
+            this.assemblerType = assemblerType;
+        }
+
+        public Type AssemblerType
+        {
+            get { return assemblerType; }
+        }
+    }
+}
