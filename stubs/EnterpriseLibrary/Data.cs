@@ -136,3 +136,20 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         }
     }
 }
+
+namespace Microsoft.Practices.EnterpriseLibrary.Data
+{
+    /// <summary>A database of any ADO.NET provider, which knows nothing of its parameter syntax.</summary>
+    public class GenericDatabase : Database
+    {
+        public GenericDatabase(string connectionString, DbProviderFactory dbProviderFactory)
+            : base(connectionString, dbProviderFactory)
+        {
+        }
+
+        protected override void DeriveParameters(DbCommand discoveryCommand)
+        {
+            throw new NotSupportedException("A generic database can't discover the parameters of a stored procedure");
+        }
+    }
+}
