@@ -65,11 +65,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 						// look for the parameters - note that factories take classes as their param's
 						if( methodNode.HasChildNodes )
 						{
-							// The params are read from the factory element's own children rather
-							// than from the method element, so a param nested inside the method is
-							// not picked up. The method element only has to have children for this
-							// loop to run.
-							foreach( XmlNode node in factoryNode.ChildNodes )
+							foreach( XmlNode node in methodNode.ChildNodes )
 							{
 								if( node.Name == "param" )
 								{
