@@ -67,9 +67,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 		{
 			get
 			{
-				// Read only after the user has picked an item; with no selection SelectedItem is
-				// null.
-				return listBoxProperties.SelectedItem.ToString();
+				// Null while no item is picked, so the editor keeps the old value.
+				return listBoxProperties.SelectedItem == null ? null : listBoxProperties.SelectedItem.ToString();
 			}
 		}
 	}
