@@ -97,3 +97,15 @@ namespace Microsoft.Practices.EnterpriseLibrary.Common.Configuration
     {
     }
 }
+
+namespace Microsoft.Practices.EnterpriseLibrary.Common.Configuration
+{
+    /// <summary>Reads the sections of the application's own configuration file.</summary>
+    public class SystemConfigurationSource : IConfigurationSource
+    {
+        public ConfigurationSection GetSection(string sectionName)
+        {
+            return ConfigurationManager.GetSection(sectionName) as ConfigurationSection;
+        }
+    }
+}

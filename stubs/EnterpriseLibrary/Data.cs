@@ -153,3 +153,63 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         }
     }
 }
+
+namespace Microsoft.Practices.EnterpriseLibrary.Data
+{
+    using Microsoft.Practices.EnterpriseLibrary.Data.Configuration;
+
+    /// <summary>
+    /// Builds the database that a connection string of the application's configuration names: the
+    /// dataConfiguration section maps its provider to a database type, whose DatabaseAssembler
+    /// builds it; an unmapped provider gives a GenericDatabase over the registered provider factory.
+    /// </summary>
+    public static class DatabaseFactory
+    {
+        public static Database CreateDatabase(string name)
+        {
+            IConfigurationSource source = new SystemConfigurationSource();
+            ConnectionStringSettings connectionString = ConfigurationManager.ConnectionStrings[name];
+            if (connectionString == null)
+                throw new ConfigurationErrorsException("No connection string named " + name);
+            DatabaseSettings settings = (DatabaseSettings)source.GetSection(DatabaseSettings.SectionName);
+            DbProviderMapping mapping = settings == null ? null : settings.ProviderMappings.Get(connectionString.ProviderName);
+            if (mapping == null)
+                return new GenericDatabase(connectionString.ConnectionString, DbProviderFactories.GetFactory(connectionString.ProviderName));
+
+            Type databaseType = Type.GetType(mapping.DatabaseTypeName, true);
+            DatabaseAssemblerAttribute assembler = (DatabaseAssemblerAttribute)Attribute.GetCustomAttribute(databaseType, typeof(DatabaseAssemblerAttribute));
+            if (assembler == null)
+                throw new ConfigurationErrorsException("Database type " + databaseType.FullName + " has no DatabaseAssembler attribute");
+            return ((IDatabaseAssembler)Activator.CreateInstance(assembler.AssemblerType, true)).Assemble(name, connectionString, source);
+        }
+    }
+}
+
+namespace Microsoft.Practices.EnterpriseLibrary.Data.Configuration
+{
+    /// <summary>The dataConfiguration section: which database type serves each ADO.NET provider.</summary>
+    public class DatabaseSettings : SerializableConfigurationSection
+    {
+        public const string SectionName = "dataConfiguration";
+        private const string providerMappingsProperty = "providerMappings";
+
+        [ConfigurationProperty(providerMappingsProperty)]
+        public NamedElementCollection<DbProviderMapping> ProviderMappings
+        {
+            get { return (NamedElementCollection<DbProviderMapping>)this[providerMappingsProperty]; }
+        }
+    }
+
+    /// <summary>A provider's invariant name and the assembly-qualified name of its database type.</summary>
+    public class DbProviderMapping : NamedConfigurationElement
+    {
+        private const string databaseTypeProperty = "databaseType";
+
+        [ConfigurationProperty(databaseTypeProperty, IsRequired = true)]
+        public string DatabaseTypeName
+        {
+            get { return (string)this[databaseTypeProperty]; }
+            set { this[databaseTypeProperty] = value; }
+        }
+    }
+}
