@@ -73,6 +73,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 		public PropertyBindingData BindingData{
 			get {
 				PropertyBindingData data=new PropertyBindingData(Name);
+				data.ColumnName=NonEmptyString(ColumnName);
 				data.InName=NonEmptyString(InName);
 				data.JointBinding=NonEmptyString(JointBinding);
 				data.JointColumn=NonEmptyString(JointColumn);

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design;
+using BRAMEDEX.EnterpriseLibrary.Data;
+using BRAMEDEX.EnterpriseLibrary.Data.Configuration;
+using BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design;
+using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
+using Microsoft.Practices.EnterpriseLibrary.Configuration.Design;
+using Tests.Data;
+using Tests.Design;
+using Xunit;
+
+namespace Tests.ConfigurationDesign
+{
+    public class PluginTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "backend-design-" + Guid.NewGuid().ToString("N"));
+
+        public PluginTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>The console's part: loads the plug-in and runs its command on the application node.</summary>
+        private static ConfigurationDesignHost Start(string file, out ObjectMappingSettingsNode settings)
+        {
+            ConfigurationDesignHost host = new ConfigurationDesignHost(file);
+            host.LoadPlugin(typeof(ObjectMappingConfigurationDesignManager).Assembly);
+            ConfigurationNodeCommand command = Assert.Single(host.GetCommands(host.RootNode));
+            command.Execute(host.RootNode);
+            settings = (ObjectMappingSettingsNode)Assert.Single(host.RootNode.Nodes);
+            return host;
+        }
+
+        private static T Child<T>(ConfigurationNode parent) where T : ConfigurationNode
+        {
+            return parent.Nodes.OfType<T>().Single();
+        }
+
+        [Fact]
+        public void CommandAddsTheSettingsWithTheirDefaults()
+        {
+            ObjectMappingSettingsNode settings;
+            Start(Path.Combine(folder, "app.config"), out settings);
+
+            QueryBuilderNode builder = (QueryBuilderNode)Assert.Single(Child<QueryBuilderCollectionNode>(settings).Nodes);
+            Assert.True(builder.Default);
+            Assert.Equal(typeof(GenericSqlQueryBuilder), Type.GetType(builder.Type));
+            Assert.Empty(Child<ObjectTypeAssemblyCollectionNode>(settings).Nodes);
+            Assert.Empty(Child<ObjectTypeDefCollectionNode>(settings).Nodes);
+            Assert.Same(Assert.Single(Child<SqlQueryCollectionNode>(settings).Nodes), settings.DefaultSqlQuery);
+            Assert.Same(Assert.Single(Child<ObjectSqlMappingCollectionNode>(settings).Nodes), settings.DefaultObjectSqlMapping);
+        }
+
+        [Fact]
+        public void ReferencesFollowEditsAndClearOnRemoval()
+        {
+            ObjectMappingSettingsNode settings;
+            Start(Path.Combine(folder, "app.config"), out settings);
+            ObjectTypeAssemblyNode assembly = new ObjectTypeAssemblyNode(new AssemblyData("tests") { Value = "Tests" });
+            Child<ObjectTypeAssemblyCollectionNode>(settings).AddNode(assembly);
+            ObjectTypeDefNode type = new ObjectTypeDefNode(new TypeData("Person"));
+            Child<ObjectTypeDefCollectionNode>(settings).AddNode(type);
+            type.Assembly = assembly;
+
+            Grid typeGrid = new Grid(type, list => typeof(Person).FullName);
+            type.Type = (Type)new AssemblyTypeSelectorEditor().EditValue(typeGrid, typeGrid, type.Type);
+            Assert.Same(typeof(Person), type.Type);
+
+            ObjectMappingNode mapping = new ObjectMappingNode(new ObjectMappingData("unnamed"));
+            settings.DefaultObjectSqlMapping.AddNode(mapping);
+            mapping.Type = type;
+            Assert.Equal("Person", mapping.Name);
+            ObjectMappingTableNode table = new ObjectMappingTableNode();
+            mapping.AddNode(table);
+            ObjectBindingNode binding = new ObjectBindingNode(new PropertyBindingData("Age"));
+            table.AddNode(binding);
+            Grid propertyGrid = new Grid(binding, list => "Age");
+            binding.BoundProperty = (string)new ObjectPropertySelectorEditor().EditValue(propertyGrid, propertyGrid, null);
+            Assert.Equal("Age", binding.BoundProperty);
+
+            SqlQueryNode query = settings.DefaultSqlQuery;
+            ObjectMappingReferenceNode reference = new ObjectMappingReferenceNode(new MappingReferenceData { ObjectId = "Person" });
+            query.AddNode(reference);
+            ObjectBindingOverwriteNode overwrite = new ObjectBindingOverwriteNode();
+            reference.AddNode(overwrite);
+            overwrite.Binding = binding;
+            Assert.Equal("Age", overwrite.Name);
+            QueryBuilderNode builder = (QueryBuilderNode)Child<QueryBuilderCollectionNode>(settings).Nodes[0];
+            query.QueryBuilder = builder;
+
+            binding.Remove();
+            Assert.Null(overwrite.Binding);
+            builder.Remove();
+            Assert.Null(query.QueryBuilder);
+            assembly.Remove();
+            Assert.Null(type.Assembly);
+            type.Remove();
+            Assert.Null(mapping.Type);
+            query.Remove();
+            Assert.Null(settings.DefaultSqlQuery);
+            settings.DefaultObjectSqlMapping.Remove();
+            Assert.Null(settings.DefaultObjectSqlMapping);
+        }
+
+        [Fact]
+        public void SaveThenOpenGivesTheSameSettings()
+        {
+            string file = Path.Combine(folder, "app.config");
+            File.WriteAllText(file, DataFixture.Mapping);
+            ConfigurationDesignHost host = new ConfigurationDesignHost(file);
+            host.LoadPlugin(typeof(ObjectMappingConfigurationDesignManager).Assembly);
+            host.Open();
+            ObjectMappingSettingsNode opened = (ObjectMappingSettingsNode)Assert.Single(host.RootNode.Nodes);
+            Assert.Equal("adults", opened.DefaultSqlQuery.Name);
+            ObjectBindingOverwriteNode overwrite = (ObjectBindingOverwriteNode)opened.DefaultSqlQuery.Nodes[0].Nodes[0];
+            Assert.Equal("person_name", overwrite.OutName);
+            Assert.Equal("Name", overwrite.Binding.BoundProperty);
+            host.Save();
+            string saved = File.ReadAllText(file);
+
+            ConfigurationDesignHost again = new ConfigurationDesignHost(file);
+            again.LoadPlugin(typeof(ObjectMappingConfigurationDesignManager).Assembly);
+            again.Open();
+            again.Save();
+            Assert.Equal(saved, File.ReadAllText(file));
+
+            IConfigurationSource source = new FileConfigurationSource(file);
+            ObjectSqlMapping person = new ObjectSqlMappingManagerFactory(source).Create(null).GetMapping("Person");
+            Assert.Equal(typeof(Person).FullName, person.ObjectType);
+            Assert.Equal("address_id", person.GetBinding("Address").ColumnName);
+            Assert.Equal("person_id", person.GetTable("person_detail").JointColumn);
+            Assert.Equal("-1", person.GetBinding("Age").NullableValue);
+            ObjectSqlQuery adults = new ObjectSqlQueryManagerFactory(source).Create(null).Query;
+            Assert.Contains(":age", adults.SqlText.Replace("@", ":"));
+            Assert.True(Assert.Single(adults.Mappings).GetBinding("Email").Ignore);
+        }
+    }
+}
