@@ -136,13 +136,21 @@ namespace System.Messaging
             string name = DateTime.UtcNow.Ticks.ToString("D19") + "-" + Interlocked.Increment(ref sequence).ToString("D10")
                 + "-" + Guid.NewGuid().ToString("N");
             string temporary = IO.Path.Combine(folder, name + ".tmp");
-            using (FileStream stream = File.Create(temporary))
+            try
             {
-                BinaryWriter writer = new BinaryWriter(stream);
-                writer.Write(label != null);
-                writer.Write(label ?? string.Empty);
-                writer.Flush();
-                (Formatter ?? new BinaryMessageFormatter()).Write(stream, obj);
+                using (FileStream stream = File.Create(temporary))
+                {
+                    BinaryWriter writer = new BinaryWriter(stream);
+                    writer.Write(label != null);
+                    writer.Write(label ?? string.Empty);
+                    writer.Flush();
+                    (Formatter ?? new BinaryMessageFormatter()).Write(stream, obj);
+                }
+            }
+            catch
+            {
+                File.Delete(temporary);
+                throw;
             }
             File.Move(temporary, IO.Path.Combine(folder, name + ".msg"));
         }
