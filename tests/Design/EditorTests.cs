@@ -26,6 +26,7 @@ namespace Tests.Design
     {
         private readonly Func<ListBox, object> choose;
         public List<string> Listed = new List<string>();
+        public Action<Form> BeforeChoice;
 
         public Grid(object instance, Func<ListBox, object> choose)
         {
@@ -39,6 +40,8 @@ namespace Tests.Design
         {
             dialog.Shown += delegate
             {
+                if (BeforeChoice != null)
+                    BeforeChoice(dialog);
                 ListBox list = dialog.Controls.OfType<ListBox>().Single();
                 Listed = list.Items.Cast<object>().Select(item => item.ToString()).ToList();
                 list.SelectedItem = choose(list);
@@ -114,6 +117,44 @@ namespace Tests.Design
             {
                 Environment.CurrentDirectory = previous;
             }
+        }
+    }
+
+    public class AssemblyFileTests
+    {
+        private static object Field(object owner, Type type, string name)
+        {
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>The user presses Load, types the file's name in the file dialog and opens it.</summary>
+        [Fact]
+        public void AssemblySelectorLoadsTheFileTheUserPicks()
+        {
+            string file = typeof(Microsoft.Practices.ObjectBuilder.Locator).Assembly.Location;
+            Grid grid = new Grid(null, list => list.Items[0]);
+            grid.BeforeChoice = dialog =>
+            {
+                OpenFileDialog fileDialog = (OpenFileDialog)Field(dialog, typeof(AssemblySelectorUI), "openFileDialog");
+                Timer timer = new Timer { Interval = 200 };
+                timer.Tick += delegate
+                {
+                    Form shown = (Form)Field(fileDialog, typeof(FileDialog), "form");
+                    if (shown == null || !shown.Visible)
+                        return;
+                    timer.Stop();
+                    ((ComboBox)Field(fileDialog, typeof(FileDialog), "fileNameComboBox")).Text = file;
+                    ((Button)Field(fileDialog, typeof(FileDialog), "openSaveButton")).PerformClick();
+                };
+                timer.Start();
+                dialog.Controls.OfType<Button>().Single(button => button.Name == "buttonLoad").PerformClick();
+            };
+            using (AssemblySelectorUI selector = new AssemblySelectorUI())
+            {
+                grid.ShowDialog(selector);
+                Assert.Same(typeof(Microsoft.Practices.ObjectBuilder.Locator).Assembly, selector.SelectedAssembly);
+            }
+            Assert.Equal(new[] { typeof(Microsoft.Practices.ObjectBuilder.Locator).Assembly.FullName }, grid.Listed);
         }
     }
 

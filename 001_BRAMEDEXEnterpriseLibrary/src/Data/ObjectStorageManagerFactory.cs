@@ -8,17 +8,11 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 	/// </summary>
 	public class ObjectStorageManagerFactory : LocatorNameTypeFactoryBase<ObjectStorageManager>
 	{
-		public ObjectStorageManagerFactory( IConfigurationSource configurationSource ) : base( configurationSource )
+		protected ObjectStorageManagerFactory()
 		{
 		}
-	}
 
-	///<summary>
-	///	The factory creates an instance of <see cref="ObjectSqlMappingManager"/> from configuration.
-	/// </summary>
-	public class ObjectSqlMappingManagerFactory : LocatorNameTypeFactoryBase<ObjectSqlMappingManager>
-	{
-		public ObjectSqlMappingManagerFactory( IConfigurationSource configurationSource ) : base( configurationSource )
+		public ObjectStorageManagerFactory( IConfigurationSource configurationSource ) : base( configurationSource )
 		{
 		}
 	}
