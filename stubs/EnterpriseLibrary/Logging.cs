@@ -31,9 +31,17 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
         {
             string categories = log.Categories == null ? string.Empty : string.Join(",", log.Categories);
             string line = log.TimeStamp.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + categories + "] " + log.Message;
-            lock (fileLock)
+            try
             {
-                File.AppendAllText(fileName, line + Environment.NewLine);
+                lock (fileLock)
+                {
+                    File.AppendAllText(fileName, line + Environment.NewLine);
+                }
+            }
+            catch (IOException exception)
+            {
+                // As in the logging block, a listener's failure is reported, not thrown at the caller.
+                System.Diagnostics.Trace.TraceError("Log entry not written to " + fileName + ": " + exception.Message);
             }
         }
     }

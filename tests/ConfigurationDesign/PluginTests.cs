@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests.ConfigurationDesign
 {
+    [Collection("Windows Forms")]
     public class PluginTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "backend-design-" + Guid.NewGuid().ToString("N"));

@@ -69,6 +69,7 @@ namespace Tests.Design
         public Assembly GetReferencedAssembly() { return typeof(Sample).Assembly; }
     }
 
+    [Collection("Windows Forms")]
     public class EditorTests
     {
         [Fact]
@@ -120,6 +121,7 @@ namespace Tests.Design
         }
     }
 
+    [Collection("Windows Forms")]
     public class AssemblyFileTests
     {
         private static object Field(object owner, Type type, string name)

@@ -111,6 +111,9 @@ namespace Tests.Naming
 
         public void Dispose()
         {
+            // Contexts log from their finalizers into the root, so they are finalized first.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Directory.Delete(Root, true);
         }
     }
