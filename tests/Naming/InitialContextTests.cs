@@ -52,6 +52,7 @@ namespace Tests.Naming
             Assert.Equal(new[] { 4, 2 }, greeter.Numbers);
             Assert.Equal(7, greeter.Scores["ann"]);
             Assert.Same(context, greeter.Context);
+            Assert.Same(context.Logger, greeter.Logger);
             Assert.Null(greeter.Missing);
             Assert.Same(greeter, context.Lookup("greeter"));
             Assert.Equal("Hello World", ((Greeter)context.Lookup("echoer")).PartnerGreeting);

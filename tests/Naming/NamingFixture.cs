@@ -29,6 +29,7 @@ namespace Tests.Naming
         public List<int> Numbers { get; set; }
         public Dictionary<string, int> Scores { get; set; }
         public object Context { get; set; }
+        public object Logger { get; set; }
         public string Missing { get; set; }
         public string Said { get; private set; }
 
@@ -81,6 +82,7 @@ namespace Tests.Naming
     <add name='Scores'><dictionary genericKeyType='System.String' genericValueType='System.Int32'>
       <add><key>ann</key><value>7</value></add></dictionary></add>
     <add name='Context'>${context}</add>
+    <add name='Logger'>${logger}</add>
     <add name='Missing'>${null}</add>
   </properties>
   <methods><add name='Greet'><param name='who'>Ann</param></add></methods>"));
