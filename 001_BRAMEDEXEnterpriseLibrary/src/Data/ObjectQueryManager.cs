@@ -134,21 +134,13 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             IDataReader reader = ExecuteDatareaderQueryByNameHelper(database, query, inputObject);
             // Each row produces one object per mapping, so two mappings over three rows give six
             // list entries in row order.
-            while (reader.Read())
-            {
-
-                foreach (ObjectSqlMapping mapping in query.Mappings)
-                {
-                    list.Add(GetObjectFromReaderPosition(database, reader, mapping, recursive));
-                }
-            }
+            ReadResultSet(database, reader, query.Mappings, recursive, list);
             return list;
         }
 
         /// <summary>
         /// The first result set is read through the procedure's mappings, then each cursor, in
-        /// order, reads the next result set through its own; every row gives one object per
-        /// mapping.
+        /// order, reads the next result set through its own.
         /// </summary>
         protected override IList ExecuteStoredProcedureByNameHelper(Database database, string storedProcedureId, object inputObject, bool recursive)
         {
@@ -172,6 +164,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             return list;
         }
 
+        /// <summary>
+        /// Reads the rest of the current result set; every row gives one object per mapping.
+        /// </summary>
         private void ReadResultSet(Database database, IDataReader reader, List<ObjectSqlMapping> mappings, bool recursive, IList list)
         {
             while (reader.Read())
