@@ -138,6 +138,8 @@ namespace Tests.Design
             grid.BeforeChoice = dialog =>
             {
                 OpenFileDialog fileDialog = (OpenFileDialog)Field(dialog, typeof(AssemblySelectorUI), "openFileDialog");
+                // Mono opens the dialog on the folder it remembers from earlier runs unless told otherwise.
+                fileDialog.InitialDirectory = Path.GetDirectoryName(file);
                 Timer timer = new Timer { Interval = 200 };
                 timer.Tick += delegate
                 {
