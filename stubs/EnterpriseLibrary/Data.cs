@@ -93,6 +93,14 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             }
         }
 
+        /// <summary>The reader runs on the transaction's connection, which stays open.</summary>
+        public virtual IDataReader ExecuteReader(DbCommand command, DbTransaction transaction)
+        {
+            command.Connection = transaction.Connection;
+            command.Transaction = transaction;
+            return command.ExecuteReader();
+        }
+
         public virtual DataSet ExecuteDataSet(DbCommand command)
         {
             using (DbConnection connection = CreateConnection())

@@ -28,6 +28,18 @@ namespace Tests.Data
         public string Text { get; set; }
     }
 
+    public class Parcel
+    {
+        public int Id { get; set; }
+        public Address Destination { get; set; }
+    }
+
+    public class Shipment
+    {
+        public int ShipmentId { get; set; }
+        public ArrayList Parcels { get; set; }
+    }
+
     public class Person
     {
         public int Id { get; set; }
@@ -66,6 +78,8 @@ namespace Tests.Data
         <add name='Address' type='Tests.Data.Address' assembly='tests' />
         <add name='Phone' type='Tests.Data.Phone' assembly='tests' />
         <add name='Note' type='Tests.Data.Note' assembly='tests' />
+        <add name='Shipment' type='Tests.Data.Shipment' assembly='tests' />
+        <add name='Parcel' type='Tests.Data.Parcel' assembly='tests' />
       </types>
     </objects>
     <mappings>
@@ -107,6 +121,18 @@ namespace Tests.Data
               <add name='Id' property='Id' column='id' inName='noteId' outName='note_id' sqlType='Int32' primaryKey='true' />
               <add name='PersonId' property='PersonId' column='person_id' inName='notePerson' outName='note_person' sqlType='Int32' />
               <add name='Text' property='Text' column='text' inName='text' outName='text' sqlType='String' />
+            </bindings></add></tables>
+          </add>
+          <add name='Shipment' primaryTable='shipment'>
+            <tables><add name='shipment'><bindings>
+              <add name='Id' property='ShipmentId' column='id' inName='shipId' outName='ship_id' sqlType='Int32' primaryKey='true' />
+              <add name='Parcels' property='Parcels' inName='parcelShip' collection='true' jointColumn='shipment_id' refType='Parcel' />
+            </bindings></add></tables>
+          </add>
+          <add name='Parcel' primaryTable='parcel'>
+            <tables><add name='parcel'><bindings>
+              <add name='Id' property='Id' column='id' inName='parcelId' outName='parcel_id' sqlType='Int32' primaryKey='true' />
+              <add name='Destination' property='Destination' column='address_id' inName='destination' outName='destination' sqlType='Int32' refType='Address' />
             </bindings></add></tables>
           </add>
         </objects>
@@ -160,12 +186,14 @@ namespace Tests.Data
 </configuration>");
 
             Database = new GenericDatabase(ConfigurationManager.ConnectionStrings["mariadb"].ConnectionString, MySqlConnectorFactory.Instance);
-            Execute(@"DROP TABLE IF EXISTS person, person_detail, address, phone, note;
+            Execute(@"DROP TABLE IF EXISTS person, person_detail, address, phone, note, shipment, parcel;
                 CREATE TABLE person (id INT PRIMARY KEY, name VARCHAR(50), age INT NULL, address_id INT NULL);
                 CREATE TABLE person_detail (person_id INT PRIMARY KEY, email VARCHAR(80));
                 CREATE TABLE address (id INT PRIMARY KEY, street VARCHAR(80));
                 CREATE TABLE phone (id INT PRIMARY KEY, number VARCHAR(20), person_id INT);
                 CREATE TABLE note (id INT PRIMARY KEY, person_id INT, text VARCHAR(80));
+                CREATE TABLE shipment (id INT PRIMARY KEY);
+                CREATE TABLE parcel (id INT PRIMARY KEY, shipment_id INT, address_id INT NULL);
                 DROP PROCEDURE IF EXISTS person_with_phones;
                 CREATE PROCEDURE person_with_phones(IN p_name VARCHAR(50))
                 BEGIN
@@ -195,10 +223,10 @@ namespace Tests.Data
         }
 
         /// <summary>The storage as an application loads it: by name, from its configuration file.</summary>
-        public IObjectQueryRunner LoadRunner()
+        public ObjectStorage LoadStorage()
         {
             ObjectStorageManager manager = new ObjectStorageManagerFactory(new FileConfigurationSource(StorageFile)).Create(null);
-            return manager.Storage.GetQueryRunner();
+            return manager.Storage;
         }
 
         public static Person NewPerson(int id, string name, int age)

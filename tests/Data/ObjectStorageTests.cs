@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Data;
 using BRAMEDEX.EnterpriseLibrary.Data;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
+using Microsoft.Practices.EnterpriseLibrary.Data;
 using Xunit;
 
 namespace Tests.Data
@@ -17,8 +18,8 @@ namespace Tests.Data
         public ObjectStorageTests(DataFixture fixture)
         {
             this.fixture = fixture;
-            fixture.Execute("DELETE FROM person; DELETE FROM person_detail; DELETE FROM address; DELETE FROM phone; DELETE FROM note;");
-            runner = fixture.LoadRunner();
+            fixture.Execute("DELETE FROM person; DELETE FROM person_detail; DELETE FROM address; DELETE FROM phone; DELETE FROM note; DELETE FROM shipment; DELETE FROM parcel;");
+            runner = fixture.LoadStorage().GetQueryRunner();
         }
 
         private void SeedAnnAndBob()
@@ -45,6 +46,23 @@ namespace Tests.Data
             Person light = (Person)Assert.Single(runner.ExecuteQueryByNameLightweight(fixture.Database, "", new Person { Age = 18 }));
             Assert.Null(light.Address);
             Assert.Null(light.Phones);
+
+            // Each named query gives its connection back, so a pool of two serves a third query.
+            Database small = new GenericDatabase(ConfigurationManager.ConnectionStrings["mariadb"].ConnectionString
+                + ";Maximum Pool Size=2;Connection Timeout=3", MySqlConnector.MySqlConnectorFactory.Instance);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Single(runner.ExecuteQueryByNameLightweight(small, "adults", new Person { Age = 18 }));
+            }
+        }
+
+        [Fact]
+        public void CloneKeepsTheDefaultQueryAndMapping()
+        {
+            SeedAnnAndBob();
+            IObjectQueryRunner cloned = ((ObjectStorage)fixture.LoadStorage().Clone()).GetQueryRunner();
+            Assert.Single(cloned.ExecuteDatasetQueryByName(fixture.Database, "", new Person { Age = 18 }).Tables[0].Rows);
+            Assert.Equal("Bob", ((Person)cloned.QueryObjectByPrimaryKey(fixture.Database, "Person", 2)).Name);
         }
 
         [Fact]
@@ -135,10 +153,43 @@ namespace Tests.Data
         }
 
         [Fact]
+        public void PersistWritesANullReferenceAsNullAndAnObjectReachedTwiceOnce()
+        {
+            Person solo = new Person { Id = 8, Name = "Solo", Age = 30 };
+            runner.PersistObject(fixture.Database, "Person", solo);
+            Assert.Null(((Person)runner.QueryObjectByPrimaryKey(fixture.Database, "Person", 8)).Address);
+
+            Phone shared = new Phone { Id = 901, Number = "555-90" };
+            solo.Phones = new ArrayList { shared, shared };
+            runner.PersistObject(fixture.Database, "Person", solo);
+            Assert.Equal(1, fixture.Count("phone"));
+        }
+
+        [Fact]
+        public void CollectionItemsKeepTheirOwnReferencesAndLoadByTheParentsKey()
+        {
+            Parcel parcel = new Parcel { Id = 1, Destination = new Address { Id = 70, Street = "Dock 7" } };
+            runner.PersistObject(fixture.Database, "Shipment", new Shipment { ShipmentId = 3, Parcels = new ArrayList { parcel } });
+
+            Shipment loaded = (Shipment)runner.QueryObjectByPrimaryKey(fixture.Database, "Shipment", 3);
+            Assert.Equal("Dock 7", ((Parcel)Assert.Single(loaded.Parcels)).Destination.Street);
+        }
+
+        [Fact]
+        public void KeyOnlyObjectIsSavedAgainWithItsNewChildren()
+        {
+            Shipment shipment = new Shipment { ShipmentId = 4, Parcels = new ArrayList { new Parcel { Id = 41 } } };
+            runner.PersistObject(fixture.Database, "Shipment", shipment);
+            shipment.Parcels.Add(new Parcel { Id = 42 });
+            runner.PersistObject(fixture.Database, "Shipment", shipment);
+            Assert.Equal(2, fixture.Count("parcel"));
+        }
+
+        [Fact]
         public void PersistRollsBackWholeOnFailure()
         {
             Person dup = DataFixture.NewPerson(6, "Dup", 20);
-            ((Phone)dup.Phones[1]).Id = ((Phone)dup.Phones[0]).Id;
+            ((Phone)dup.Phones[1]).Number = "a number too long for its column";
 
             Assert.ThrowsAny<Exception>(() => runner.PersistObject(fixture.Database, "Person", dup));
             Assert.Equal(0, fixture.Count("person"));

@@ -74,6 +74,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                     assignments.Add(binding.ColumnName + " = " + Parameter(binding.InputFieldName));
                 }
             }
+            if (assignments.Count == 0)
+            {
+                // A table that holds only its key sets the key to itself, so the row still matches.
+                string column = keyColumn ?? table.PrimaryKeyBinding.ColumnName;
+                assignments.Add(column + " = " + column);
+            }
             return "UPDATE " + table.Name + " SET " + string.Join(", ", assignments.ToArray()) + KeyCondition(mapping, table);
         }
 

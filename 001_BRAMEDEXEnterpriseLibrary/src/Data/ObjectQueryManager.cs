@@ -131,10 +131,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         {
             IList list = new ArrayList();
             ObjectSqlQuery query = ResolveQueryMappings(GetQuery(queryId));
-            IDataReader reader = ExecuteDatareaderQueryByNameHelper(database, query, inputObject);
-            // Each row produces one object per mapping, so two mappings over three rows give six
-            // list entries in row order.
-            ReadResultSet(database, reader, query.Mappings, recursive, list);
+            using (IDataReader reader = ExecuteDatareaderQueryByNameHelper(database, query, inputObject))
+            {
+                // Each row produces one object per mapping, so two mappings over three rows give six
+                // list entries in row order.
+                ReadResultSet(database, reader, query.Mappings, recursive, list);
+            }
             return list;
         }
 

@@ -247,15 +247,15 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             object objectToSet = null;
 
             // There are three sources for the value. Without a joint column it comes from the
-            // input object; with a joint column and a joint object, from the joint object;
-            // otherwise, for a single reference, from the primary key of the referenced object. A
-            // collection with no joint object adds no parameter.
+            // input object; for the binding that carries the joint object's key, from the joint
+            // object; otherwise, for a single reference, from the primary key of the referenced
+            // object. A collection with no joint object adds no parameter.
             if (string.IsNullOrEmpty(bind.JointColumn))
             {
                 propertyInfo = inputObject.GetType().GetProperty(bind.PropertyName);
                 objectToSet = inputObject;
             }
-            else if (jointObject != null)
+            else if (jointObject != null && bind.SubQuery == null)
             {
                 propertyInfo = jointObject.GetType().GetProperty(bind.PropertyName);
 
@@ -268,18 +268,18 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                 ObjectSqlMappingTable mappingTable = subQueryMapping.GetTable(jointTableName);
 
                 propertyInfo = inputObject.GetType().GetProperty(bind.PropertyName);
-                // A null referenced object throws here, because GetType is called on the value
-                // without a check.
+                // A null referenced object leaves no key to read, so its column is written as NULL.
                 object propertyValue = propertyInfo.GetValue(inputObject, null);
 
-                propertyInfo = propertyValue.GetType().GetProperty(mappingTable.PrimaryKeyBinding.PropertyName);
+                if (propertyValue != null)
+                    propertyInfo = propertyValue.GetType().GetProperty(mappingTable.PrimaryKeyBinding.PropertyName);
                 objectToSet = propertyValue;
             }
 
 
             if (propertyInfo != null)
             {
-                value = propertyInfo.GetValue(objectToSet, null);
+                value = objectToSet == null ? null : propertyInfo.GetValue(objectToSet, null);
 
                 // A value equal to the configured nullable placeholder is sent as DBNull, so a
                 // sentinel such as a minimum value in a non-nullable property is stored as SQL
@@ -331,7 +331,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                                 propertyInfo = inputObject.GetType().GetProperty(bind.PropertyName);
                                 objectToSet = inputObject;
                             }
-                            else if (jointObject != null)
+                            else if (jointObject != null && bind.SubQuery == null)
                             {
                                 propertyInfo = jointObject.GetType().GetProperty(bind.PropertyName);
                                 objectToSet = jointObject;
@@ -346,13 +346,14 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                                 propertyInfo = inputObject.GetType().GetProperty(bind.PropertyName);
                                 object propertyValue = propertyInfo.GetValue(inputObject, null);
 
-                                propertyInfo = propertyValue.GetType().GetProperty(mappingTable.PrimaryKeyBinding.PropertyName);
+                                if (propertyValue != null)
+                                    propertyInfo = propertyValue.GetType().GetProperty(mappingTable.PrimaryKeyBinding.PropertyName);
                                 objectToSet = propertyValue;
                             }
 
                             if (propertyInfo != null)
                             {
-                                value = propertyInfo.GetValue(objectToSet, null);
+                                value = objectToSet == null ? null : propertyInfo.GetValue(objectToSet, null);
 
                                 if (value == null ||
                                     (!string.IsNullOrEmpty(bind.NullableValue) && value.Equals(objectMapping.QueryBuilder.SqlParser.GetNullableObjectValue(bind.NullableValue, bind.SqlType))))
@@ -436,10 +437,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                                                                      bind.Name, bind.SubQuery.MapName, bind.SubQuery.Name));
                                             }
 
-                                            // The parent's key property name is looked up on the
-                                            // child type, so the child must have a property with
-                                            // the same name as the parent's primary-key property.
-                                            PropertyInfo propertyInfo = subType.GetProperty(mapping.PrimaryKeyBinding.PropertyName);
+                                            // The parent's key is read as the type of the parent's
+                                            // primary-key property.
+                                            PropertyInfo propertyInfo = resultsObject.GetType().GetProperty(mapping.PrimaryKeyBinding.PropertyName);
 
                                             object pkValue = mapping.QueryBuilder.CastObjectFromReader(reader,
                                                 ordinal, mapping.PrimaryKeyBinding.SqlType, propertyInfo.PropertyType);
@@ -574,7 +574,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 
 
         #region QueryObjectByPrimaryKey
-        protected object QueryObjectByPrimaryKeyHelper(Database database, string mappingId, string objectId, object pkValue, bool recursive)
+        protected object QueryObjectByPrimaryKeyHelper(Database database, DbTransaction transaction, string mappingId, string objectId, object pkValue, bool recursive)
         {
             // Cloned because BuildQueryText below replaces the mapping's query text.
             ObjectSqlMapping mapping = (ObjectSqlMapping)GetMapping(mappingId, objectId).Clone();
@@ -593,7 +593,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             mapping.BuildQueryText(MappingQueryType.Select);
             using (DbCommand cmd = PrepareCommandMappingInputs(database, mapping, instance))
             {
-                using (IDataReader reader = database.ExecuteReader(cmd))
+                using (IDataReader reader = transaction == null ? database.ExecuteReader(cmd) : database.ExecuteReader(cmd, transaction))
                 {
                     // Only the first row is read; no matching row returns null, and
                     // ResolveMappingUpdateType treats null as an insert.
@@ -698,15 +698,16 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         /// Resolves the mapping update.
         /// </summary>
         /// <param name="database">The database.</param>
+        /// <param name="transaction">The transaction.</param>
         /// <param name="mapping">The mapping.</param>
         /// <param name="inputObject">The input object.</param>
         /// <returns>MappingQueryType</returns>
-        protected MappingQueryType ResolveMappingUpdateType(Database database, ObjectSqlMapping mapping, object inputObject)
+        protected MappingQueryType ResolveMappingUpdateType(Database database, DbTransaction transaction, ObjectSqlMapping mapping, object inputObject)
         {
             PropertyInfo info = inputObject.GetType().GetProperty(mapping.PrimaryKeyBinding.PropertyName);
             object pkValue = info.GetValue(inputObject, null);
 
-            object retObject = QueryObjectByPrimaryKeyLightweight(database, mapping.MapName, mapping.Name, pkValue);
+            object retObject = QueryObjectByPrimaryKeyHelper(database, transaction, mapping.MapName, mapping.Name, pkValue, false);
 
             if (retObject != null)
             {
@@ -857,10 +858,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             // table is written before the secondary tables so their rows can reference it.
             if (updateType != MappingQueryType.Delete)
             {
-                // This lookup uses the lightweight primary-key query with the database object, not
-                // the open transaction, so it runs outside the transaction and does not see rows
-                // written earlier in it.
-                updateType = ResolveMappingUpdateType(database, mapping, inputObject);
+                // This lookup runs the lightweight primary-key query on the open transaction, so it
+                // sees rows written earlier in it.
+                updateType = ResolveMappingUpdateType(database, transaction, mapping, inputObject);
 
                 results += ProcessTableForUpdates(database, transaction, mapping,
                     mapping.GetPrimaryTable(), inputObject, jointObject, updateType);
@@ -965,8 +965,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                         foreach (object item in referenceObjectList)
                         {
                             // Each list item is saved with the parent passed as the joint object,
-                            // so bindings that have a joint column read their value from the
-                            // parent rather than from the item.
+                            // so the binding that carries the parent's key reads its value from
+                            // the parent rather than from the item.
                             results += ExecuteTransactionalUpdate(database, transaction, subQueryMapping, item, objectToPersist, updateType);
                         }
                     }
@@ -1017,7 +1017,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         {
             // The non-lightweight forms pass recursive true, so child collections and references
             // are loaded too; the lightweight forms load only the object's own columns.
-            return QueryObjectByPrimaryKeyHelper(database, mappingId, objectId, pkValue, true);
+            return QueryObjectByPrimaryKeyHelper(database, null, mappingId, objectId, pkValue, true);
         }
 
         public object QueryObjectByPrimaryKeyLightweight(Database database, string objectId, object pkValue)
@@ -1027,7 +1027,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 
         public object QueryObjectByPrimaryKeyLightweight(Database database, string mappingId, string objectId, object pkValue)
         {
-            return QueryObjectByPrimaryKeyHelper(database, mappingId, objectId, pkValue, false);
+            return QueryObjectByPrimaryKeyHelper(database, null, mappingId, objectId, pkValue, false);
         }
 
         public IList QueryObjectByProperty(Database database, string objectId, string propertyName, object inputValue)

@@ -166,12 +166,14 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 		}
 
 		/// <summary>
-		/// The default query and mapping names are not copied, so the clone's GetMappingSet(null)
-		/// does not resolve to the source's default.
+		/// The clone has copies of the mappings, queries and stored procedures, and the same
+		/// default query and mapping names.
 		/// </summary>
 		public object Clone()
 		{
 			ObjectStorage other = new ObjectStorage( Name );
+			other.DefaultQueryName = defaultQuery;
+			other.DefaultMappingName = defaultMapping;
 			
 			if( mappings != null )
 			{
