@@ -22,6 +22,8 @@ namespace Tests.Messaging
 
         public void Process(Message message)
         {
+            if (message.Body is Order && ((Order)message.Body).Number < 0)
+                throw new InvalidOperationException("refused");
             Received.Add(message);
         }
     }
@@ -105,6 +107,8 @@ namespace Tests.Messaging
                 MessageQueue.Create(info.QueueName);
 
                 MessageSink sink = new MessageSink(info, new InitialContext(Path.Combine(folder, "ondi.config")));
+                // A message the processor refuses is logged, and the sink goes on listening.
+                new MessageSource(info).SendObjectMessage(new Order { Number = -1 });
                 new MessageSource(info).SendObjectMessage(new Order { Number = 9 });
                 Assert.Equal(9, ((Order)Next().Body).Number);
                 sink.Close();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Threading.Tasks;
 using BRAMEDEX.EnterpriseLibrary.Naming;
 using BRAMEDEX.EnterpriseLibrary.Naming.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
@@ -8,6 +9,8 @@ using Xunit;
 
 namespace Tests.Naming
 {
+    /// <summary>In the collection of the other tests that change the current directory.</summary>
+    [Collection("Windows Forms")]
     public class InitialContextTests : IClassFixture<NamingFixture>
     {
         private readonly NamingFixture fixture;
@@ -44,7 +47,8 @@ namespace Tests.Naming
 
             Assert.Equal("Hello World", greeter.Greeting);
             Assert.Equal(3, greeter.Times);
-            Assert.Equal("Hello World Ann", greeter.Said);
+            Assert.Equal("Hello World Ann of " + fixture.Root + "/home", greeter.Said);
+            Assert.Equal("{0} Hello World", greeter.PartnerGreeting);
             Assert.Equal("a", greeter.Items[0]);
             Assert.Equal("Hi!", ((Greeter)greeter.Items[1]).Greeting);
             Assert.Equal("v", greeter.Map["k"]);
@@ -90,7 +94,10 @@ namespace Tests.Naming
         {
             InitialContext context = new InitialContext(fixture.ContextFile);
 
-            Assert.Equal("inner", ((Greeter)context.DefaultContext.Lookup("inner")).Greeting);
+            // The subcontext has no global entries, so an unknown ${name} becomes "" there too.
+            Task<object> inner = Task.Run(() => context.DefaultContext.Lookup("inner"));
+            Assert.True(inner.Wait(TimeSpan.FromSeconds(10)), "the lookup never ended");
+            Assert.Equal("inner", ((Greeter)inner.Result).Greeting);
             Assert.Same(context.DefaultContext, context.GetSubcontext());
             Assert.NotNull(context.GetSubcontext("otherContext"));
 
@@ -118,6 +125,32 @@ namespace Tests.Naming
             Assert.NotSame(first, InitialContext.StaticContext);
             InitialContext.Unload();
             Assert.False(InitialContext.Initialized);
+        }
+
+        [Fact]
+        public void WithoutTheAppSettingTheContextReadsOndiConfig()
+        {
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+            setup.ConfigurationFile = fixture.Write("bare.config", "<configuration />");
+            AppDomain domain = AppDomain.CreateDomain("no app setting", null, setup);
+            string previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = fixture.Root;
+            try
+            {
+                domain.DoCallBack(LookUpTheGreeter);
+                Assert.Equal("Hello World", domain.GetData("greeting"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void LookUpTheGreeter()
+        {
+            AppDomain.CurrentDomain.SetData("greeting", ((Greeter)new InitialContext().Lookup("greeter")).Greeting);
         }
 
         [Fact]

@@ -15,6 +15,12 @@ namespace Tests.Naming
             Times = times;
         }
 
+        /// <summary>Declared before Create, so only the configured method name picks Create.</summary>
+        public static Greeter Shout(string greeting)
+        {
+            return new Greeter(greeting.ToUpper(), 1);
+        }
+
         public static Greeter Create(string greeting)
         {
             return new Greeter(greeting + "!", 1);
@@ -69,7 +75,7 @@ namespace Tests.Naming
   </subContext>
 </context>");
             Write("sub/ondi.config", "<context><root>" + Path.Combine(Root, "sub") + "</root></context>");
-            Write("sub/inner.config", Component("<properties><add name='Greeting'>inner</add></properties>"));
+            Write("sub/inner.config", Component("<properties><add name='Greeting'>inner${nobody}</add></properties>"));
             Write("otherContext.config", @"<component><type><class>BRAMEDEX.EnterpriseLibrary.Naming.Configuration.SubContextConfiguration</class>
   <assembly>BRAMEDEX.EnterpriseLibrary</assembly></type>
   <properties><add name='ConfigurationFile'>${root}/sub/ondi.config</add></properties></component>");
@@ -84,8 +90,9 @@ namespace Tests.Naming
     <add name='Context'>${context}</add>
     <add name='Logger'>${logger}</add>
     <add name='Missing'>${null}</add>
+    <add name='PartnerGreeting'>{0} Hello ${who}</add>
   </properties>
-  <methods><add name='Greet'><param name='who'>Ann</param></add></methods>"));
+  <methods><add name='Greet'><param name='who'>Ann of ${home}</param></add></methods>"));
             Write("sub/made.config", @"<component><type><class>Tests.Naming.Greeter</class><assembly>Tests</assembly></type>
   <factory><class>Tests.Naming.Greeter</class><assembly>Tests</assembly>
     <method name='Create'><param name='greeting'>Hi</param></method></factory></component>");

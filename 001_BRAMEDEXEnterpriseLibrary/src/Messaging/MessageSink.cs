@@ -200,9 +200,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Messaging
 				{
 					myProcessor.Process(m);
 				}
-
-				// 继续侦听
-				mq.BeginReceive();
 			}
 			catch ( MessageQueueException mqe )
 			{
@@ -211,6 +208,15 @@ namespace BRAMEDEX.EnterpriseLibrary.Messaging
 			catch ( Exception e )
 			{
 				LogError( "MessageSink: Encountered an error processing message from queue " + myInfo.QueueName, e );
+			}
+			finally
+			{
+				// 继续侦听
+				// after an error too, until the sink is closed
+				if ( myQueue == source )
+				{
+					((MessageQueue)source).BeginReceive();
+				}
 			}
 		}
 	}

@@ -381,7 +381,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
 	    protected void Init()
 		{
 		    string lFile = ConfigurationManager.AppSettings[CONTEXT_SETTINGS_KEY_NAME];
-		    Init(lFile);
+		    Init(string.IsNullOrEmpty(lFile) ? DEFAULT_INITIAL_FILE : lFile);
 		}
 
 	    protected void Init(String confFile)

@@ -92,13 +92,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 				for (int i = 0; i < cInfo.Length; i++) {
 					MethodInfo method = cInfo[i];
 					// Only public static methods can be invoked without an instance, which the
-					// caller does.
-					if (!method.IsStatic || !method.IsPublic)
+					// caller does, and only the configured method is taken.
+					if (!method.IsStatic || !method.IsPublic || method.Name != conf.Factory.FactoryMethod)
 						continue;
 					ParameterInfo[] pInfo = cInfo[i].GetParameters();
-					// The selection rules are the same as for constructors, but the method name is
-					// not checked, so any public static method whose parameter names match can be
-					// chosen.
+					// Among the overloads of that name, the selection rules are the same as for
+					// constructors.
 					if (conf.Factory.FactoryMethodParameters == null || conf.Factory.FactoryMethodParameters.Count <= 0) {
 						//empty constructor possible here
 						if (pInfo.Length <= 0) {

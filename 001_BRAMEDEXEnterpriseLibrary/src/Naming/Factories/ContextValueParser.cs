@@ -97,9 +97,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 
 					int x, y;
 					int start = value.IndexOf(ESCAPE_LINK_START) + ESCAPE_LINK_START.Length;
-					// y reduces to IndexOf("}") - start. For "x${a.b}y", start is 3, "}" is at 6,
-					// y is 3 and key is "a.b".
-					y = (value.Length - start) - (value.Length - value.IndexOf(ESCAPE_LINK_END));
+					// y reduces to IndexOf("}", start) - start. For "x${a.b}y", start is 3, "}" is
+					// at 6, y is 3 and key is "a.b".
+					y = (value.Length - start) - (value.Length - value.IndexOf(ESCAPE_LINK_END, start));
 					string key = value.Substring( start, y );
 
 
@@ -251,6 +251,10 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 					// Replaces every occurrence of this placeholder, ignoring case, so repeated
 					// keys are resolved once.
 					value = StringUtils.ReplaceIgnoreCase( value, ESCAPE_LINK_START + key + ESCAPE_LINK_END, retValue );
+				} else {
+					// Without global entries every name is unknown, and its placeholder becomes "".
+					int start = value.IndexOf(ESCAPE_LINK_START);
+					value = value.Remove(start, value.IndexOf(ESCAPE_LINK_END, start) - start + ESCAPE_LINK_END.Length);
 				}
 			}
 

@@ -465,10 +465,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 								}
 								else if (methodInputs[param.Name] is string) {
 									try {
-										// Strings here use Convert.ChangeType, not the ${...}
-										// resolver used for constructors and properties, so
-										// references in method inputs are not expanded.
-										object val = Convert.ChangeType(methodInputs[param.Name], param.ParameterType);
+										// Strings go through the ${...} resolver used for
+										// constructors and properties, then Convert.ChangeType.
+										object val = Convert.ChangeType(GetStringDefinedObject(ctx, (string) methodInputs[param.Name], typeof(string)), param.ParameterType);
 										methodArgs[i] = val;
 									} catch {
 										validateArgs = false;
