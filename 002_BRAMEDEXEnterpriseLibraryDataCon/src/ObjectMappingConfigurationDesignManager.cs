@@ -10,14 +10,25 @@ using BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design;
 
 namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 	/// <summary>
-	/// The plug-in's start: registers the command that adds the object mapping settings, writes
-	/// the settings tree into the application's configuration file as an objectSqlMapping section,
-	/// and opens such a section into the tree.
+	/// The plug-in's start: registers the command that adds the object mapping settings and the
+	/// commands that add each kind of node under the node that holds it, writes the settings tree
+	/// into the application's configuration file as an objectSqlMapping section, and opens such a
+	/// section into the tree.
 	/// </summary>
 	public class ObjectMappingConfigurationDesignManager : IConfigurationDesignManager {
 		public void Register(IServiceProvider serviceProvider){
 			IUICommandService commands=(IUICommandService)serviceProvider.GetService(typeof(IUICommandService));
 			commands.AddCommand(typeof(ConfigurationApplicationNode), new AddObjectMappingSettingsNodeCommand(serviceProvider));
+			commands.AddCommand(typeof(QueryBuilderCollectionNode), new AddChildNodeCommand(serviceProvider, typeof(QueryBuilderNode)));
+			commands.AddCommand(typeof(ObjectTypeAssemblyCollectionNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectTypeAssemblyNode)));
+			commands.AddCommand(typeof(ObjectTypeDefCollectionNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectTypeDefNode)));
+			commands.AddCommand(typeof(SqlQueryCollectionNode), new AddChildNodeCommand(serviceProvider, typeof(SqlQueryNode)));
+			commands.AddCommand(typeof(SqlQueryNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectMappingReferenceNode)));
+			commands.AddCommand(typeof(ObjectMappingReferenceNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectBindingOverwriteNode)));
+			commands.AddCommand(typeof(ObjectSqlMappingCollectionNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectSqlMappingNode)));
+			commands.AddCommand(typeof(ObjectSqlMappingNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectMappingNode)));
+			commands.AddCommand(typeof(ObjectMappingNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectMappingTableNode)));
+			commands.AddCommand(typeof(ObjectMappingTableNode), new AddChildNodeCommand(serviceProvider, typeof(ObjectBindingNode)));
 		}
 		
 		/// <summary>
@@ -48,7 +59,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 		
 		/// <summary>
 		/// System.Configuration writes the section into an empty file; its declaration and element
-		/// then take the place of the old ones in the configuration file.
+		/// then take the place of the old ones in the configuration file. The tree holds no stored
+		/// procedures, so those of the old element are kept as they were.
 		/// </summary>
 		private static void Save(string configurationFile, ObjectMappingSettings settings){
 			string written=Path.GetTempFileName();
@@ -75,7 +87,13 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				}
 				string declaration="section[@name='"+ObjectMappingSettings.SectionName+"']";
 				Replace(sections, sections.SelectSingleNode(declaration), source.DocumentElement.SelectSingleNode("configSections/"+declaration));
-				Replace(root, root.SelectSingleNode(ObjectMappingSettings.SectionName), source.DocumentElement.SelectSingleNode(ObjectMappingSettings.SectionName));
+				XmlNode oldSection=root.SelectSingleNode(ObjectMappingSettings.SectionName);
+				XmlNode newSection=source.DocumentElement.SelectSingleNode(ObjectMappingSettings.SectionName);
+				XmlNode procedures=oldSection == null ? null : oldSection.SelectSingleNode("storedProcedures");
+				if(procedures != null){
+					Replace(newSection, newSection.SelectSingleNode("storedProcedures"), procedures);
+				}
+				Replace(root, oldSection, newSection);
 				target.Save(configurationFile);
 			}finally{
 				File.Delete(written);

@@ -16,6 +16,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 		private string primaryTable;
 		private ObjectTypeDefNode typeNode;
 		private EventHandler<ConfigurationNodeChangedEventArgs> typeNodeRemovedHandler;
+		#region Constructors
+		public ObjectMappingNode():this(new ObjectMappingData(Resource.DefaultObjectMappingName)){
+		}
 		
 		public ObjectMappingNode(ObjectMappingData data)
 			:base(data==null?Resource.DefaultObjectMappingName:data.Name){
@@ -28,6 +31,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				AddNode(new ObjectMappingTableNode(tableData));
 			}
 		}
+		#endregion
+		
+		#region Properties
 		
 		[Browsable(false)]
 		public ObjectMappingData ObjectMappingData{
@@ -72,7 +78,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				}
 			}
 		}
+		#endregion
 		
+		#region Public
 		protected override void Dispose (bool disposing){
 			try{
 				if (disposing && null != typeNode) {
@@ -82,9 +90,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				base.Dispose (disposing);
 			}
 		}
+		#endregion
 		
+		#region Event Handlers
 		private void OnTypeNodeRemoved(object sender, ConfigurationNodeChangedEventArgs e) {
 			typeNode=null;
 		}
+		#endregion
 	}
 }

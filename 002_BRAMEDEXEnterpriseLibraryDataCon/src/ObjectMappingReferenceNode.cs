@@ -13,6 +13,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 	[SelectedImage(typeof(ObjectMappingReferenceNode))]
 	public class ObjectMappingReferenceNode : ConfigurationNode {
 		private string objectId;
+		#region Constructors
+		public ObjectMappingReferenceNode():this(new MappingReferenceData{Name=Resource.DefaultMappingReferenceName}){
+		}
 		
 		public ObjectMappingReferenceNode(MappingReferenceData data)
 			:base(data==null?Resource.DefaultMappingReferenceName:data.Name){
@@ -24,6 +27,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				AddNode(new ObjectBindingOverwriteNode(overwrite));
 			}
 		}
+		#endregion
+		
+		#region Properties
 		
 		[Browsable(false)]
 		public MappingReferenceData MappingData{
@@ -51,5 +57,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				objectId = value;
 			}
 		}
+		#endregion
 	}
 }

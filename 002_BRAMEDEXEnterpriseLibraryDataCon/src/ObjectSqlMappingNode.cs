@@ -14,7 +14,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 	public class ObjectSqlMappingNode : ConfigurationNode {
 		private QueryBuilderNode queryBuilderNode;
 		private EventHandler<ConfigurationNodeChangedEventArgs> queryBuilderNodeRemovedHandler;
-		
+		#region Constructors
 		public ObjectSqlMappingNode():this(new MappingQueryData(Resource.DefaultObjectSqlMappingName)){
 		}
 		
@@ -28,6 +28,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				AddNode(new ObjectMappingNode(objectData));
 			}
 		}
+		#endregion
+		
+		#region Properties
 		
 		[Browsable(false)]
 		public MappingQueryData MappingQueryData{
@@ -55,7 +58,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				queryBuilderNode = LinkNodeHelper.CreateReference(queryBuilderNode, value, queryBuilderNodeRemovedHandler, null);
 			}
 		}
+		#endregion
 		
+		#region Public
 		protected override void Dispose (bool disposing){
 			try{
 				if (disposing && null != queryBuilderNode) {
@@ -65,9 +70,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				base.Dispose (disposing);
 			}
 		}
+		#endregion
 		
+		#region Event Handlers
 		private void OnQueryBuilderNodeRemoved(object sender, ConfigurationNodeChangedEventArgs e) {
 			queryBuilderNode=null;
 		}
+		#endregion
 	}
 }

@@ -12,6 +12,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 	[SelectedImage(typeof(ObjectTypeAssemblyNode))]
 	public class ObjectTypeAssemblyNode : ConfigurationNode {
 		private string assemblyName;
+		#region Constructors
+		public ObjectTypeAssemblyNode():this(new AssemblyData(Resource.DefaultObjectTypeAssemblyName)){
+		}
 		
 		public ObjectTypeAssemblyNode(AssemblyData data)
 			:base(data==null?Resource.DefaultObjectTypeAssemblyName:data.Name){
@@ -20,6 +23,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 			}
 			assemblyName=data.Value;
 		}
+		#endregion
+		
+		#region Properties
 		
 		[Browsable(false)]
 		public AssemblyData AssemblyData{
@@ -40,5 +46,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				assemblyName = value;
 			}
 		}
+		#endregion
 	}
 }

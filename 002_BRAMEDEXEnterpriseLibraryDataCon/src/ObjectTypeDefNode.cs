@@ -17,6 +17,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 		private string typeName;
 		private ObjectTypeAssemblyNode assemblyNode;
 		private EventHandler<ConfigurationNodeChangedEventArgs> assemblyNodeRemovedHandler;
+		#region Constructors
+		public ObjectTypeDefNode():this(new TypeData(Resource.DefaultObjectTypeDefName)){
+		}
 		
 		public ObjectTypeDefNode(TypeData data)
 			:base(data==null?Resource.DefaultObjectTypeDefName:data.Name){
@@ -26,6 +29,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 			assemblyNodeRemovedHandler=new EventHandler<ConfigurationNodeChangedEventArgs>(OnAssemblyNodeRemoved);
 			typeName=data.Type;
 		}
+		#endregion
+		
+		#region Properties
 		
 		/// <summary>
 		/// The assembly is written by the name of its assembly node.
@@ -72,7 +78,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				typeName = value == null ? null : value.FullName;
 			}
 		}
+		#endregion
 		
+		#region Public
 		public System.Reflection.Assembly GetReferencedAssembly(){
 			return assemblyNode == null ? null : System.Reflection.Assembly.Load(assemblyNode.Value);
 		}
@@ -86,9 +94,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				base.Dispose (disposing);
 			}
 		}
+		#endregion
 		
+		#region Event Handlers
 		private void OnAssemblyNodeRemoved(object sender, ConfigurationNodeChangedEventArgs e) {
 			assemblyNode=null;
 		}
+		#endregion
 	}
 }

@@ -14,6 +14,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 	public class QueryBuilderNode : ConfigurationNode {
 		private string type;
 		private bool isDefault;
+		#region Constructors
+		public QueryBuilderNode():this(new QueryBuilderData(Resource.DefaultQueryBuilderName)){
+		}
 		
 		public QueryBuilderNode(QueryBuilderData data)
 			:base(data==null?Resource.DefaultQueryBuilderName:data.Name){
@@ -23,6 +26,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 			type=data.Type;
 			isDefault=data.Default;
 		}
+		#endregion
+		
+		#region Properties
 		
 		[Browsable(false)]
 		public QueryBuilderData QueryBuilderData{
@@ -54,5 +60,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design {
 				isDefault = value;
 			}
 		}
+		#endregion
 	}
 }

@@ -44,6 +44,62 @@ namespace Tests.ConfigurationDesign
             return parent.Nodes.OfType<T>().Single();
         }
 
+        /// <summary>The console user runs the one command offered on the parent, which adds a T.</summary>
+        private static T Add<T>(ConfigurationDesignHost host, ConfigurationNode parent, string name) where T : ConfigurationNode
+        {
+            AddChildNodeCommand command = (AddChildNodeCommand)Assert.Single(host.GetCommands(parent));
+            command.Execute(parent);
+            T child = Assert.IsType<T>(command.ChildNode);
+            Assert.Same(parent, child.Parent);
+            child.Name = name;
+            return child;
+        }
+
+        [Fact]
+        public void CommandsAddEveryNodeOfATreeThat001Loads()
+        {
+            string file = Path.Combine(folder, "app.config");
+            ObjectMappingSettingsNode settings;
+            ConfigurationDesignHost host = Start(file, out settings);
+            Add<QueryBuilderNode>(host, Child<QueryBuilderCollectionNode>(settings), "extra").Type = typeof(GenericSqlQueryBuilder).AssemblyQualifiedName;
+            ObjectTypeAssemblyNode assembly = Add<ObjectTypeAssemblyNode>(host, Child<ObjectTypeAssemblyCollectionNode>(settings), "tests");
+            assembly.Value = "Tests";
+            ObjectTypeDefNode type = Add<ObjectTypeDefNode>(host, Child<ObjectTypeDefCollectionNode>(settings), "Phone");
+            type.Assembly = assembly;
+            type.Type = typeof(Phone);
+
+            ObjectSqlMappingNode set = Add<ObjectSqlMappingNode>(host, Child<ObjectSqlMappingCollectionNode>(settings), "phones");
+            settings.DefaultObjectSqlMapping = set;
+            ObjectMappingNode mapping = Add<ObjectMappingNode>(host, set, "unnamed");
+            mapping.Type = type;
+            ObjectMappingTableNode table = Add<ObjectMappingTableNode>(host, mapping, "phone");
+            ObjectBindingNode id = Add<ObjectBindingNode>(host, table, "Id");
+            id.BoundProperty = "Id";
+            id.ColumnName = "id";
+            id.IsPrimaryKey = true;
+            Add<ObjectBindingNode>(host, table, "Number").BoundProperty = "Number";
+
+            SqlQueryNode query = Add<SqlQueryNode>(host, Child<SqlQueryCollectionNode>(settings), "all phones");
+            query.Sql = "SELECT * FROM phone";
+            settings.DefaultSqlQuery = query;
+            ObjectMappingReferenceNode reference = Add<ObjectMappingReferenceNode>(host, query, "phones");
+            reference.ObjectId = "Phone";
+            Add<ObjectBindingOverwriteNode>(host, reference, "Number").OutName = "phone_number";
+            host.Save();
+
+            ConfigurationDesignHost again = new ConfigurationDesignHost(file);
+            again.LoadPlugin(typeof(ObjectMappingConfigurationDesignManager).Assembly);
+            again.Open();
+            Assert.Equal("Phone", ((ObjectMappingSettingsNode)Assert.Single(again.RootNode.Nodes)).DefaultObjectSqlMapping.Nodes[0].Name);
+
+            IConfigurationSource source = new FileConfigurationSource(file);
+            ObjectSqlMapping phone = new ObjectSqlMappingManagerFactory(source).Create(null).GetMapping("Phone");
+            Assert.Equal(typeof(Phone).FullName, phone.ObjectType);
+            Assert.Equal("Id", phone.PrimaryKeyBinding.PropertyName);
+            ObjectSqlQuery loaded = new ObjectSqlQueryManagerFactory(source).Create(null).Query;
+            Assert.Equal("phone_number", Assert.Single(loaded.Mappings).GetBinding("Number").OutputFieldName);
+        }
+
         [Fact]
         public void CommandAddsTheSettingsWithTheirDefaults()
         {
@@ -133,6 +189,8 @@ namespace Tests.ConfigurationDesign
             Assert.Equal(saved, File.ReadAllText(file));
 
             IConfigurationSource source = new FileConfigurationSource(file);
+            ObjectStoredProcedure procedure = new ObjectStoredProcedureManagerFactory(source).Create("person_with_phones").StoredProcedure;
+            Assert.Equal("p_name", procedure.Mappings[0].GetBinding("Name").InputFieldName);
             ObjectSqlMapping person = new ObjectSqlMappingManagerFactory(source).Create(null).GetMapping("Person");
             Assert.Equal(typeof(Person).FullName, person.ObjectType);
             Assert.Equal("address_id", person.GetBinding("Address").ColumnName);
