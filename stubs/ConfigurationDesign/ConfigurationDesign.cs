@@ -138,16 +138,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Configuration.Design
     /// <summary>A command that the console runs on a selected node.</summary>
     public abstract class ConfigurationNodeCommand
     {
-        private readonly IServiceProvider serviceProvider;
-
         protected ConfigurationNodeCommand(IServiceProvider serviceProvider)
         {
-            this.serviceProvider = serviceProvider;
-        }
-
-        protected IServiceProvider ServiceProvider
-        {
-            get { return serviceProvider; }
         }
 
         public void Execute(ConfigurationNode node)

@@ -19,16 +19,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             this.dbProviderFactory = dbProviderFactory;
         }
 
-        public string ConnectionString
-        {
-            get { return connectionString; }
-        }
-
-        public DbProviderFactory DbProviderFactory
-        {
-            get { return dbProviderFactory; }
-        }
-
         public virtual DbConnection CreateConnection()
         {
             DbConnection connection = dbProviderFactory.CreateConnection();

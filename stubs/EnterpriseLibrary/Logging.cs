@@ -78,7 +78,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging.Configuration
         public string FileName
         {
             get { return (string)this[fileNameProperty]; }
-            set { this[fileNameProperty] = value; }
         }
     }
 }

@@ -10,8 +10,7 @@ namespace Microsoft.Practices.ObjectBuilder
 {
     public enum SearchMode
     {
-        Local,
-        Up
+        Local
     }
 
     public interface ILifetimeContainer

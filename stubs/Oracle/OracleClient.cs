@@ -26,11 +26,6 @@ namespace Oracle.DataAccess.Client
             return sqlite.CreateCommand();
         }
 
-        public override DbParameter CreateParameter()
-        {
-            return sqlite.CreateParameter();
-        }
-
         public override DbDataAdapter CreateDataAdapter()
         {
             return sqlite.CreateDataAdapter();

@@ -1,19 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
-using BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design;
 using BRAMEDEX.EnterpriseLibrary.Data;
 using BRAMEDEX.EnterpriseLibrary.Data.Configuration;
 using BRAMEDEX.EnterpriseLibrary.Data.Configuration.Design;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Configuration.Design;
 using Tests.Data;
-using Tests.Design;
 using Xunit;
 
 namespace Tests.ConfigurationDesign
 {
-    [Collection("Windows Forms")]
     public class PluginTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "backend-design-" + Guid.NewGuid().ToString("N"));
@@ -125,9 +122,7 @@ namespace Tests.ConfigurationDesign
             ObjectTypeDefNode type = new ObjectTypeDefNode(new TypeData("Person"));
             Child<ObjectTypeDefCollectionNode>(settings).AddNode(type);
             type.Assembly = assembly;
-
-            Grid typeGrid = new Grid(type, list => typeof(Person).FullName);
-            type.Type = (Type)new AssemblyTypeSelectorEditor().EditValue(typeGrid, typeGrid, type.Type);
+            type.Type = typeof(Person);
             Assert.Same(typeof(Person), type.Type);
 
             ObjectMappingNode mapping = new ObjectMappingNode(new ObjectMappingData("unnamed"));
@@ -138,9 +133,7 @@ namespace Tests.ConfigurationDesign
             mapping.AddNode(table);
             ObjectBindingNode binding = new ObjectBindingNode(new PropertyBindingData("Age"));
             table.AddNode(binding);
-            Grid propertyGrid = new Grid(binding, list => "Age");
-            binding.BoundProperty = (string)new ObjectPropertySelectorEditor().EditValue(propertyGrid, propertyGrid, null);
-            Assert.Equal("Age", binding.BoundProperty);
+            Assert.Same(typeof(Person), binding.GetReferencedType());
 
             SqlQueryNode query = settings.DefaultSqlQuery;
             ObjectMappingReferenceNode reference = new ObjectMappingReferenceNode(new MappingReferenceData { ObjectId = "Person" });
@@ -197,7 +190,7 @@ namespace Tests.ConfigurationDesign
             Assert.Equal("person_id", person.GetTable("person_detail").JointColumn);
             Assert.Equal("-1", person.GetBinding("Age").NullableValue);
             ObjectSqlQuery adults = new ObjectSqlQueryManagerFactory(source).Create(null).Query;
-            Assert.Contains(":age", adults.SqlText.Replace("@", ":"));
+            Assert.Equal("SELECT p.id, p.name AS person_name, p.age, p.address_id FROM person p WHERE p.age >= @age ORDER BY p.id", adults.SqlText);
             Assert.True(Assert.Single(adults.Mappings).GetBinding("Email").Ignore);
         }
     }

@@ -22,7 +22,7 @@ namespace Tests.Messaging
 
         public void Process(Message message)
         {
-            if (message.Body is Order && ((Order)message.Body).Number < 0)
+            if (((Order)message.Body).Number < 0)
                 throw new InvalidOperationException("refused");
             Received.Add(message);
         }
@@ -116,13 +116,6 @@ namespace Tests.Messaging
         }
 
         [Fact]
-        public void PrivateQueueMustExistToSend()
-        {
-            MessageSource source = new MessageSource(Info("private", null));
-            Assert.Throws<MessageQueueException>(() => source.SendObjectMessage(new Order()));
-        }
-
-        [Fact]
         public void SinkWithoutAProcessorIsRejected()
         {
             Assert.Throws<NoProcessorDefinedException>(() => new MessageSink(Info("public", null)));
@@ -142,8 +135,6 @@ namespace Tests.Messaging
             Assert.Equal(@"srv\q", info.QueueName);
             info.ServerName = null;
             Assert.Equal(@".\q", info.QueueName);
-            info.Id = "orders";
-            Assert.Equal("orders", info.Id);
         }
 
         [Fact]

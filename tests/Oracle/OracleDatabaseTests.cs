@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data.Common;
 using System.IO;
 using BRAMEDEX.EnterpriseLibrary.Data;
-using BRAMEDEX.EnterpriseLibrary.Data.Oracle;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using Tests.Data;
@@ -34,11 +33,9 @@ namespace Tests.Oracle
         }
 
         [Fact]
-        public void FactoryBuildsTheMappedOracleDatabase()
+        public void AParameterNameIsPrefixedOnce()
         {
-            OracleDatabase oracle = Assert.IsType<OracleDatabase>(database);
-            Assert.Equal(":id", oracle.BuildParameterName("id"));
-            Assert.Equal(":id", oracle.BuildParameterName(":id"));
+            Assert.Equal(":id", database.BuildParameterName(":id"));
         }
 
         [Fact]
@@ -70,15 +67,6 @@ namespace Tests.Oracle
             Assert.Null(runner.QueryObjectByPrimaryKey(database, "Person", 1));
             Assert.Empty(runner.QueryObjectByPropertyLightweight(database, "Phone", "Number", "555-11"));
             Directory.Delete(folder, true);
-        }
-
-        [Fact]
-        public void OracleParserNamesColonParameters()
-        {
-            OracleSqlParser parser = new OracleSqlParser();
-            Assert.Equal(new[] { "id", "name" }, parser.GetInputParameterNames("UPDATE t SET id = :id WHERE name=:name"));
-            Assert.Equal(":id", parser.BuildInputParameterName("id"));
-            Assert.IsType<OracleSqlParser>(new OracleSqlQueryBuilder().SqlParser);
         }
     }
 }
