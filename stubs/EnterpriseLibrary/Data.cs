@@ -86,8 +86,7 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         /// <summary>The reader runs on the transaction's connection, which stays open.</summary>
         public virtual IDataReader ExecuteReader(DbCommand command, DbTransaction transaction)
         {
-            command.Connection = transaction.Connection;
-            command.Transaction = transaction;
+            PrepareCommand(command, transaction);
             return command.ExecuteReader();
         }
 
@@ -106,9 +105,14 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         public virtual int ExecuteNonQuery(DbCommand command, DbTransaction transaction)
         {
+            PrepareCommand(command, transaction);
+            return command.ExecuteNonQuery();
+        }
+
+        private static void PrepareCommand(DbCommand command, DbTransaction transaction)
+        {
             command.Connection = transaction.Connection;
             command.Transaction = transaction;
-            return command.ExecuteNonQuery();
         }
     }
 
