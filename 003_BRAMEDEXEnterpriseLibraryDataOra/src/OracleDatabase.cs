@@ -51,12 +51,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Data.Oracle
         {
             List<string> names = new List<string>();
 
-            // Matches a colon and the word characters after it, with any surrounding whitespace. A
-            // colon followed by no word character still matches and yields an empty name, and
-            // colons inside string literals are also picked up.
-            Regex regex = new Regex(@"\s*:\w*\s*");
+            // Matches a colon and the word characters after it. String literals are matched whole
+            // and skipped, so a colon in 'HH24:MI' or in an assignment ":=" gives no name.
+            Regex regex = new Regex(@"'[^']*'|:(\w+)");
             foreach (Match match in regex.Matches(sqlText))
-                names.Add(match.Value.Substring(match.Value.IndexOf(":")+1).Trim());
+                if (match.Groups[1].Success)
+                    names.Add(match.Groups[1].Value);
 
             return names;
         }

@@ -225,6 +225,17 @@ namespace Tests.Data
             ObjectSqlMapping person = new ObjectSqlMappingManagerFactory(source).Create(null).GetMapping("Person");
             Assert.Equal("Tests.Data.Person", person.ObjectType);
             Assert.Equal("Address", person.GetBinding("Address").SubQuery.Name);
+
+            // With no primary table the first table listed is primary; a reference back to an
+            // object being mapped takes its mapping.
+            string file = System.IO.Path.Combine(fixture.Folder, "unmarked.config");
+            System.IO.File.WriteAllText(file, DataFixture.Mapping.Replace(" primaryTable='person'", "")
+                .Replace("outName='number' sqlType='String' />",
+                         "outName='number' sqlType='String' /><add name='Owner' property='Owner' column='person_id' inName='owner' outName='owner' sqlType='Int32' refType='Person' />"));
+            person = new ObjectSqlMappingManagerFactory(new FileConfigurationSource(file)).Create(null).GetMapping("Person");
+            Assert.Equal("person", person.PrimaryTableName);
+            Assert.Equal("person_id", person.GetTable("person_detail").JointColumn);
+            Assert.Same(person, person.GetBinding("Phones").SubQuery.GetBinding("Owner").SubQuery);
         }
 
         [Fact]

@@ -89,6 +89,9 @@ namespace Tests.Design
             Grid grid = new Grid(new TypeReferencing(), list => typeof(Sample).FullName);
             Assert.Same(typeof(Sample), new AssemblyTypeSelectorEditor().EditValue(grid, grid, null));
             Assert.Contains(typeof(EditorTests).FullName, grid.Listed);
+
+            Grid none = new Grid(new TypeReferencing(), list => null);
+            Assert.Equal("No.Such.Type", new AssemblyTypeSelectorEditor().EditValue(none, none, "No.Such.Type"));
         }
 
         [Fact]
@@ -106,11 +109,16 @@ namespace Tests.Design
             Environment.CurrentDirectory = Path.GetDirectoryName(typeof(Sample).Assembly.Location);
             try
             {
-                Grid grid = new Grid(null, list => typeof(Sample).Assembly.FullName);
+                Grid grid = new Grid(null, list => typeof(Sample).Assembly);
                 using (AssemblySelectorUI selector = new AssemblySelectorUI())
                 {
                     Assert.Equal(DialogResult.OK, grid.ShowDialog(selector));
                     Assert.Same(typeof(Sample).Assembly, selector.SelectedAssembly);
+                }
+                using (AssemblySelectorUI selector = new AssemblySelectorUI())
+                {
+                    new Grid(null, list => null).ShowDialog(selector);
+                    Assert.Null(selector.SelectedAssembly);
                 }
                 Assert.Contains(typeof(InitialContextMarker).Assembly.FullName, grid.Listed);
             }

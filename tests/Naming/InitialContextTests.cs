@@ -30,6 +30,14 @@ namespace Tests.Naming
             Assert.Equal("green", context.Environment["Colour"]);
             Assert.Equal(fixture.Root + "/home", context.ContextGlobalEntries["home"]);
             Assert.Contains("Initialized logger on InitialContext", File.ReadAllText(Path.Combine(fixture.Root, "context.log")));
+
+            // A reference back to an entry being resolved is dropped; one with no closing brace stays.
+            string looped = fixture.Write("looped.config", "<context><root>" + fixture.Root + "</root>"
+                + "<environment><add name='Echo'>${ping} at ${open</add></environment><globalEntries>"
+                + "<add name='ping'>${pong}</add><add name='pong'>p${pang}</add><add name='pang'>${pong}</add></globalEntries></context>");
+            Task<InitialContext> start = Task.Run(() => new InitialContext(looped));
+            Assert.True(start.Wait(TimeSpan.FromSeconds(10)), "the context never started");
+            Assert.Equal("p at ${open", start.Result.Environment["Echo"]);
         }
 
         [Fact]
@@ -60,6 +68,10 @@ namespace Tests.Naming
             Assert.Null(greeter.Missing);
             Assert.Same(greeter, context.Lookup("greeter"));
             Assert.Equal("Hello World", ((Greeter)context.Lookup("echoer")).PartnerGreeting);
+
+            // A key that a global dictionary lacks gives "".
+            fixture.Write("sized.config", NamingFixture.Component("<properties><add name='Greeting'>${sizes[s]}${sizes[xl]}</add></properties>"));
+            Assert.Equal("small", ((Greeter)context.Lookup("sized")).Greeting);
         }
 
         [Fact]
@@ -87,6 +99,7 @@ namespace Tests.Naming
             context.UnBind("y");
             Assert.Null(context.Lookup("y"));
             Assert.Throws<NamingException>(() => context.Bind("", "z"));
+            Assert.Equal("y", context.ComposeName(new CompositeName("y"), new CompositeName()).ToString());
         }
 
         [Fact]

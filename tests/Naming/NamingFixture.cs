@@ -68,6 +68,7 @@ namespace Tests.Naming
     <add name='who'>World</add>
     <add name='colours'><list><item>red</item><item>green</item></list></add>
     <add name='home'>${root}/home</add>
+    <add name='sizes'><hashMap><add name='s'>small</add></hashMap></add>
   </globalEntries>
   <subContext>
     <initial><configFile>${root}/sub/ondi.config</configFile></initial>

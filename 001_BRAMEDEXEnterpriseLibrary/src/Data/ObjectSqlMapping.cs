@@ -44,7 +44,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 		}
 
 		/// <summary>
-		/// Null until the first AddTable, so callers iterating it must check for null first.
+		/// Empty until the first AddTable.
 		/// </summary>
 		public ICollection<ObjectSqlMappingTable> Tables
 		{
@@ -52,7 +52,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             {
                 if(tables==null)
                 {
-                    return null;
+                    return new ObjectSqlMappingTable[0];
                 }
                 return tables.Values;
             }

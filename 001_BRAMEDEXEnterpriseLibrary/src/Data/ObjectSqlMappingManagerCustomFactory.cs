@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder;
@@ -52,19 +53,29 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             // Type.GetType needs an assembly-qualified name unless the type is in the calling
             // assembly or mscorlib; otherwise it returns null and instance creation throws.
             ISqlQueryBuilder queryBuilder = (ISqlQueryBuilder) Activator.CreateInstance(Type.GetType(queryBuilderData.Type));
-            return this.GetObjectSqlMapping(view, mappingData, queryBuilder, objectName);
+            return this.GetObjectSqlMapping(view, mappingData, queryBuilder, objectName, new Dictionary<string, ObjectSqlMapping>());
         }
 
+        /// <summary>
+        /// inProgress holds the mappings being built around this one, by object name; a reference
+        /// back to one of them takes that mapping.
+        /// </summary>
         private ObjectSqlMapping GetObjectSqlMapping(
-            ObjectSqlMappingConfigurationView view, MappingQueryData mappingQuery, ISqlQueryBuilder queryBuilder, string objectName)
+            ObjectSqlMappingConfigurationView view, MappingQueryData mappingQuery, ISqlQueryBuilder queryBuilder, string objectName,
+            Dictionary<string, ObjectSqlMapping> inProgress)
         {
             ObjectSqlMapping targetObject = null;
+            if (inProgress.TryGetValue(objectName, out targetObject))
+            {
+                return targetObject;
+            }
             // An object name not listed under this mapping gives null, which the caller skips and
             // a sub-query binding keeps as its value.
             if (mappingQuery.Objects.Contains(objectName))
             {
                 targetObject = new ObjectSqlMapping(objectName);
                 targetObject.QueryBuilder = queryBuilder;
+                inProgress.Add(objectName, targetObject);
 
                 TypeData objectTypeData = view.GetObjectQueryData(objectName);
                 targetObject.ObjectType = objectTypeData.Type;
@@ -111,8 +122,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                                 sqlBinding.JointColumn = sqlBinding.ColumnName;
                             }
                             // Recurses with the same builder; a RefType chain that leads back to
-                            // an object already being mapped never ends.
-                            sqlBinding.SubQuery = this.GetObjectSqlMapping(view, mappingQuery, queryBuilder, propertyBindingData.RefType);
+                            // an object already being mapped takes that object's mapping.
+                            sqlBinding.SubQuery = this.GetObjectSqlMapping(view, mappingQuery, queryBuilder, propertyBindingData.RefType, inProgress);
                         }
                         if (sqlBinding.IsPrimaryKey)
                         {
@@ -123,7 +134,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                         sqlTable.AddBinding(sqlBinding);
                     }
                     targetObject.AddTable(sqlTable);
+                    tableIndex++;
                 }
+                inProgress.Remove(objectName);
             }
 
             return targetObject;

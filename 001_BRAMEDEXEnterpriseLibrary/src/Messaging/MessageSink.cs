@@ -157,13 +157,13 @@ namespace BRAMEDEX.EnterpriseLibrary.Messaging
 				}
 				catch ( InvalidOperationException ioe )
 				{
-					myQueue = null;
+					Close();
 					LogError( "MessageSink: The process failed to initialize the message queue at path : " + myInfo.QueueName, ioe );
 					throw ioe;
 				}
 				catch ( MessageQueueException mqe )
 				{
-					myQueue = null;
+					Close();
 					LogError( "MessageSink: The process failed to attach a listener to the message queue at path : " + myInfo.QueueName, mqe );
 					throw mqe;
 				}

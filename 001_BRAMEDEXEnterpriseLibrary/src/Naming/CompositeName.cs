@@ -123,8 +123,11 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming {
 			foreach (String s in sc) {
 				sb.Append(s).Append(NAME_DELIMITER);
 			}
-			// Drops the trailing delimiter. An empty pName leaves the builder empty, and this
-			// Remove then throws ArgumentOutOfRangeException.
+			// An empty pName adds nothing.
+			if (sb.Length == 0) {
+				return this;
+			}
+			// Drops the trailing delimiter.
 			sb.Remove(sb.Length - 1, 1);
 
 			// Joining and re-splitting means any component of pName that contains "/" is split

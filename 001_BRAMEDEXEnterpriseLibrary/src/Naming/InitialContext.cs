@@ -670,6 +670,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                         BinaryClientFormatterSinkProvider lCliFormatter = new BinaryClientFormatterSinkProvider();
                         IDictionary lProps = new Hashtable();
                         lProps["port"] = 0;
+                        // Unnamed unless configured, so it registers beside a server channel that
+                        // has tcp's default name.
+                        lProps["name"] = "";
                         if (this.Environment[REMOTE_CHANNEL_NAME] != null)
                         {
                             lProps["name"] = (String)this.Environment[REMOTE_CHANNEL_NAME];
@@ -697,7 +700,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                     }
                     catch (Exception e)
                     {
-                        mClientChannel = null;
                         Log(
                             "Encountered an error while setting up remoting client for " + myProps[REMOTE_PORT] +
                             " thru channel of type " + myProps[REMOTE_PROTOCOL], e, LogLevel.Warning); 
@@ -1387,6 +1389,10 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
 		    {
 		        lObj = myBindingTable[oldName].Object;
 		        UnBind(oldName);
+		    }
+		    else
+		    {
+		        throw new NamingException("Attempting to rename an object that is not bound: " + oldName);
 		    }
 		    Bind(newName, lObj);
 		}

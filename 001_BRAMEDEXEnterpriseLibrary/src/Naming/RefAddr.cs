@@ -61,8 +61,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
 
 		public override String ToString()
 		{
-			// Throws when Content is null.
-			return "addrType=" + AddrType + ", content=" + Content.ToString();
+			return "addrType=" + AddrType + ", content=" + Content;
 		}
 
 

@@ -204,12 +204,16 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 			return null;
 		}
 
-		private string ResolveKey(string key, string value)
+		/// <summary>
+		/// outerKeys are the keys whose values are being resolved around this one, in lower case.
+		/// </summary>
+		private string ResolveKey(string key, string value, ArrayList outerKeys = null)
 		{
 			string rootDirKey = "${root}";
+			ArrayList keys = outerKeys == null ? new ArrayList() : new ArrayList(outerKeys);
+			if(key != null) keys.Add(key.ToLower());
 			// The loop runs until no ESCAPE_LINK_START is left, because each step handles only one
-			// reference; a replacement that brings in a new reference gets resolved on a later
-			// pass.
+			// reference; a looked up value has its own references resolved before it goes in.
 			while(StringUtils.Contains(value, ESCAPE_LINK_START))
 			{
 				// first check for the root directory here
@@ -219,24 +223,27 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 					// RootDirectory is null, the replacement text is null.
 					value = value.ReplaceIgnoreCase(rootDirKey, RootDirectory);
 				}
+				else if(value.IndexOf("}", value.IndexOf(ESCAPE_LINK_START)) < 0)
+				{
+					// A reference with no closing brace is left as it stands.
+					break;
+				}
 				else
 				{
 					string keyname = StringUtils.ExtractFromDelimiters(value, ESCAPE_LINK_START, "}");
-					if(key != null)
+					if(keys.Contains(keyname.ToLower()))
 					{
-						if(keyname.ToLower().Equals(key.ToLower()))
-						{
-							// A self-reference is removed instead of looked up, since the lookup
-							// would return the same unresolved text.
-							value = value.ReplaceIgnoreCase(ESCAPE_LINK_START+keyname+"}", "");
-							// this is the same key, so there is nowhere to look this up.
-							continue;
-						}
+						// A self-reference, or one back to a key being resolved around it, is
+						// removed instead of looked up, since the lookup would return the same
+						// unresolved text.
+						value = value.ReplaceIgnoreCase(ESCAPE_LINK_START+keyname+"}", "");
+						// this is the same key, so there is nowhere to look this up.
+						continue;
 					}
 					string tempValue = FindValueForKeyInObject(GlobalEntries, keyname);
 					if(tempValue != null)
 					{
-						value = value.ReplaceIgnoreCase(ESCAPE_LINK_START+keyname+"}", tempValue);
+						value = value.ReplaceIgnoreCase(ESCAPE_LINK_START+keyname+"}", ResolveKey(keyname, tempValue, keys));
 					}
 					else
 					{

@@ -75,7 +75,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 
 
 
-			// Each pass resolves one placeholder kind. The loop ends only when no "${" remains.
+			// Each pass resolves one placeholder kind. The loop ends when no "${" remains, or at one
+			// with no closing brace.
 			while(StringUtils.Contains(value, ESCAPE_LINK_START)) {
 				string root = ESCAPE_LINK_START + ESCAPE_VALUE_ROOT + ESCAPE_LINK_END;
 
@@ -92,6 +93,10 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 						s = "";
 					}
 					value = StringUtils.ReplaceIgnoreCase(value, root, s);
+
+				} else if (value.IndexOf(ESCAPE_LINK_END, value.IndexOf(ESCAPE_LINK_START)) < 0) {
+					// A placeholder with no closing brace is left as it stands.
+					break;
 
 				} else if (environment["LocalGlobalEntries"] != null) {
 
@@ -243,7 +248,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 							}
 
 
-							retValue = targetObj.ToString();
+							// A key that the dictionary lacks gives "", as a missing entry does.
+							retValue = targetObj != null ? targetObj.ToString() : "";
 						}
 					}
 
@@ -265,7 +271,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 				// null.
 				return Convert.ChangeType(value, targetType);
 			} catch(Exception ex) {
-				ctx.Log("Could not cast from environment the value " + value + " to argument type " + targetType.ToString(), ex, Mono.LogLevel.Error);
+				if (ctx != null) {
+					ctx.Log("Could not cast from environment the value " + value + " to argument type " + targetType.ToString(), ex, Mono.LogLevel.Error);
+				}
 				return null;
 			}
 		}

@@ -338,8 +338,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
                         if (!(ex is ResourceInitializationException)) {
                             parsingContext.Log("ObjectFactory: Unknown Error creating instance of object named " + name.ToString() + " The exception is ", ex, LogLevel.Error);
                         }
-                        // "throw ex" resets the stack trace of the rethrown exception.
-                        throw ex;
+                        throw;
                     }
                 } else {
                     parsingContext.Log("ObjectFactory: Configuration file not found for component named " + name.ToString() + ", The location is " + fileLocation, null, LogLevel.Warning);
@@ -368,10 +367,10 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
                         val = null;
 						// A failed referenced object will never resolve, so any deferred
 						// references it still holds in the initial context are discarded.
-						if (ctx is InitialContext) {
+						// Only a reference's value is a name; a list or dictionary names no one
+						// object.
+						if (ctx is InitialContext && init.Value is string) {
 							string attributePath = "[" + name.ToString() + "]" + init.Name;
-							// Init.Value is cast to string, which assumes that a failing
-							// initializer is a reference.
 							string referenceName = ComponentObjectFactory.GetComponentNameFromReference((string)init.Value);
 							((InitialContext)ctx).RemoveUnresolvedReferencesForNamedObject(referenceName);
 							ctx.Log(string.Format("Removing any circular references left to resolve for invalid object {0}, due to ResourceInitializationException while setting property {1}", referenceName, attributePath), null, LogLevel.Debug);
@@ -458,9 +457,12 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 							object[] methodArgs = new object[method.GetParameters().Length];
 							int i = 0;
 							foreach (ParameterInfo param in method.GetParameters()) {
-								// A parameter name missing from the inputs also reads as null, so
-								// a name mismatch passes null rather than rejecting the overload.
-								if (methodInputs[param.Name] == null) {
+								// A parameter name missing from the inputs rejects the overload.
+								if (!methodInputs.ContainsKey(param.Name)) {
+									validateArgs = false;
+									break;
+								}
+								else if (methodInputs[param.Name] == null) {
 									methodArgs[i] = null;
 								}
 								else if (methodInputs[param.Name] is string) {

@@ -34,9 +34,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 				try 
 				{
 					// Files that are not loadable assemblies throw and are skipped, so the list
-					// holds only assembly full names.
+					// holds only assemblies, shown by their full names.
 					Assembly assembly = Assembly.LoadFrom(file);
-					listBoxAssemblies.Items.Add(assembly.FullName);
+					listBoxAssemblies.Items.Add(assembly);
 				}
 				catch 
 				{
@@ -62,7 +62,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 					listBoxAssemblies.BeginUpdate();
 					// The list is replaced with just this one assembly.
 					listBoxAssemblies.Items.Clear();
-					listBoxAssemblies.Items.Add(assembly.FullName);
+					listBoxAssemblies.Items.Add(assembly);
 					listBoxAssemblies.EndUpdate();
 				}
 				catch (FileNotFoundException fnfe)
@@ -124,9 +124,9 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 		{
 			get
 			{
-				// Items are display names, not paths, so the assembly is resolved by identity
-				// through Assembly.Load.
-				return Assembly.Load(listBoxAssemblies.SelectedItem.ToString());
+				// Items are the loaded assemblies, so one loaded from a file outside the probing
+				// path is returned as it is; null while no item is picked.
+				return listBoxAssemblies.SelectedItem as Assembly;
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 						try
 						{
 							Assembly assembly = Assembly.LoadFrom(foundDLL);
-							listBoxAssemblies.Items.Add(assembly.FullName);
+							listBoxAssemblies.Items.Add(assembly);
 						}
 						catch { }
 					}

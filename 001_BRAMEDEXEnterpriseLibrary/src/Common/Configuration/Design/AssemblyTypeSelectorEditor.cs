@@ -85,15 +85,15 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 					using( AssemblyTypeSelectorUI typeSelector =
 						new AssemblyTypeSelectorUI( assemblyToSearch ) )
 					{
-						// When the dialog is cancelled, or nothing is picked, the result is the
-						// incoming value converted to a Type, which can be null. It is never the
-						// original string.
-						if( EditorService.ShowDialog( typeSelector ) == DialogResult.OK )
+						// When the dialog is cancelled, or nothing is picked, the incoming value is
+						// kept as it was.
+						if( EditorService.ShowDialog( typeSelector ) == DialogResult.OK && typeSelector.SelectedType != null )
 						{
-							if( typeSelector.SelectedType != null )
-							{
-								selectedClass = typeSelector.SelectedType;
-							}
+							selectedClass = typeSelector.SelectedType;
+						}
+						else
+						{
+							return value;
 						}
 					}
 					
