@@ -670,9 +670,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                         BinaryClientFormatterSinkProvider lCliFormatter = new BinaryClientFormatterSinkProvider();
                         IDictionary lProps = new Hashtable();
                         lProps["port"] = 0;
-                        // Unnamed unless configured, so it registers beside a server channel that
-                        // has tcp's default name.
-                        lProps["name"] = "";
                         if (this.Environment[REMOTE_CHANNEL_NAME] != null)
                         {
                             lProps["name"] = (String)this.Environment[REMOTE_CHANNEL_NAME];
@@ -700,6 +697,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                     }
                     catch (Exception e)
                     {
+                        mClientChannel = null;
                         Log(
                             "Encountered an error while setting up remoting client for " + myProps[REMOTE_PORT] +
                             " thru channel of type " + myProps[REMOTE_PROTOCOL], e, LogLevel.Warning); 
