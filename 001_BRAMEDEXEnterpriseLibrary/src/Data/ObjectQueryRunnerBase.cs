@@ -61,7 +61,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 			// instead of returning silently.
 			if (objectMapping != null)
 			{
-				if (map.Tables != null)
+				if (map.Tables.Count > 0)
 				{
 					// Only the primary table of the override is applied; bindings on its other
 					// tables are ignored.
