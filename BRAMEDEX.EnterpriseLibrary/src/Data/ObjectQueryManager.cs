@@ -123,8 +123,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         /// </summary>
         public override ObjectSqlMapping GetMapping(string mappingId, string objectId)
         {
-            ObjectSqlMappingSet mapping = GetMappingSet(mappingId);
-            return mapping.GetObjectMapping(objectId);
+            ObjectSqlMappingSet mappingSet = GetMappingSet(mappingId);
+            return mappingSet.GetObjectMapping(objectId);
         }
 
         protected override IList ExecuteQueryByNameHelper(Database database, string queryId, object inputObject, bool recursive)
@@ -197,10 +197,10 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         public override DataSet ExecuteDatasetQueryByName(Database database, string queryId, object inputObject)
         {
             ObjectSqlQuery query = ResolveQueryMappings(GetQuery(queryId));
-            using (DbCommand sprocCommand = PrepareCommandInputs(database, query, inputObject))
+            using (DbCommand command = PrepareCommandInputs(database, query, inputObject))
             {
                 System.Data.DataSet ds = null;
-                ds = database.ExecuteDataSet(sprocCommand);
+                ds = database.ExecuteDataSet(command);
 
                 return ds;
             }

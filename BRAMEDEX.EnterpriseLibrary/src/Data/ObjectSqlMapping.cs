@@ -11,7 +11,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 
         private string objectAssembly;
 
-		private string tableName = null;
+		private string primaryTableName = null;
 
         private string queryText;
 
@@ -39,8 +39,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 
 		public string PrimaryTableName 
 		{
-			get { return tableName; }
-			set { tableName = value; }
+			get { return primaryTableName; }
+			set { primaryTableName = value; }
 		}
 
 		/// <summary>
@@ -111,15 +111,15 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         /// </summary>
         public List<ObjectPropertySqlBinding> GetBindings()
 		{
-            List<ObjectPropertySqlBinding> outputLs = new List<ObjectPropertySqlBinding>();
+            List<ObjectPropertySqlBinding> bindings = new List<ObjectPropertySqlBinding>();
             foreach (ObjectSqlMappingTable table in this.Tables)
             {
                 foreach (ObjectPropertySqlBinding binding in table.Bindings)
                 {
-                    outputLs.Add((ObjectPropertySqlBinding)binding.Clone());
+                    bindings.Add((ObjectPropertySqlBinding)binding.Clone());
                 }
             }
-            return outputLs;
+            return bindings;
 		}
 
 		public ISqlQueryBuilder QueryBuilder {
@@ -183,11 +183,11 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             mapping.PrimaryTableName = PrimaryTableName;
             if (Tables != null)
             {
-                foreach (ObjectSqlMappingTable memTable in Tables)
+                foreach (ObjectSqlMappingTable table in Tables)
                 {
-                    if (!memTable.Ignore)
+                    if (!table.Ignore)
                     {
-                        mapping.AddTable((ObjectSqlMappingTable)memTable.Clone());
+                        mapping.AddTable((ObjectSqlMappingTable)table.Clone());
                     }
                 }
             }

@@ -17,19 +17,19 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
 
         public object CreateObject(IBuilderContext context, string name, IConfigurationSource configurationSource, ConfigurationReflectionCache reflectionCache)
         {
-            ObjectSqlMappingConfigurationView dbView = new ObjectSqlMappingConfigurationView(configurationSource);
+            ObjectSqlMappingConfigurationView view = new ObjectSqlMappingConfigurationView(configurationSource);
             ObjectSqlMappingManager createdObject = new ObjectSqlMappingManager();
 
             // An unknown name still yields an empty manager rather than null, and it is registered
             // all the same.
-            MappingQueryData mappingData = dbView.GetMappingQueryData(name);
+            MappingQueryData mappingData = view.GetMappingQueryData(name);
             if (mappingData != null)
             {
                 foreach (ObjectMappingData objectData in mappingData.Objects)
                 {
                     // Each object looks its mapping up again by name and gets a fresh query
                     // builder instance, so objects never share a builder.
-                    ObjectSqlMapping objSqlMapping = GetMappingQuery(dbView, mappingData.Name, objectData.Name);
+                    ObjectSqlMapping objSqlMapping = GetMappingQuery(view, mappingData.Name, objectData.Name);
                     if (objSqlMapping != null)
                     {
                         createdObject.AddMapping(objectData.Name, objSqlMapping);

@@ -41,14 +41,14 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
                     {
                         foreach (ObjectMappingData objectMappingData in mappingQuery.Objects)
                         {
-                            ObjectSqlMapping mappingquery = customFactory.GetMappingQuery(mappingConfigurationView,
+                            ObjectSqlMapping objectMapping = customFactory.GetMappingQuery(mappingConfigurationView,
                                 mappingQuery.Name, objectMappingData.Name);
-                            if (mappingquery != null)
+                            if (objectMapping != null)
                             {
                                 // MapName is set to the set name so that GetMapping can later find
                                 // the mapping by set and object.
-                                mappingquery.MapName = mappingQuery.Name;
-                                storage.AddMapping(mappingquery);
+                                objectMapping.MapName = mappingQuery.Name;
+                                storage.AddMapping(objectMapping);
                             }
                         }
                     }

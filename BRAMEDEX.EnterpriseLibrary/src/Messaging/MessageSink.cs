@@ -92,11 +92,11 @@ namespace BRAMEDEX.EnterpriseLibrary.Messaging
 					// 根据配置信息创建消息处理器对象
 					if ( context == null )
 					{
-						string nmspace = myInfo.Processor.Substring( 0, myInfo.Processor.IndexOf(",") ).Trim() ;
+						string className = myInfo.Processor.Substring( 0, myInfo.Processor.IndexOf(",") ).Trim() ;
 						string assemblyName = myInfo.Processor.Substring( myInfo.Processor.IndexOf(",") + 1 ).Trim() ;
 
 						Assembly a = Assembly.Load( assemblyName );
-						obj = a.CreateInstance( nmspace);
+						obj = a.CreateInstance( className);
 					}
 					else
 					{

@@ -525,7 +525,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                     }
                 }
 
-                bool lREMOTING_SERVERCONFIGured = false;
+                bool lRemotingServerConfigured = false;
                 if (myProps[REMOTING_PORT] != null)
                 {
                     //Connect the server
@@ -552,7 +552,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                             //Register the remoting server channel
                             mServerChannel = new TcpChannel(lProps, lCliFormatter, lServFormatter);
                             ChannelServices.RegisterChannel(mServerChannel, true);
-                            lREMOTING_SERVERCONFIGured = true;
+                            lRemotingServerConfigured = true;
 
                             //Debug: Let debug know that we are setting up remoting
                             Log(
@@ -581,7 +581,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                     try
                     {
                         RemotingConfiguration.Configure((string) myProps[REMOTING_CONFIGURATION], true);
-                        lREMOTING_SERVERCONFIGured = true;
+                        lRemotingServerConfigured = true;
 
                         //Debug: Let debug know that we are setting up remoting
                         Log(
@@ -599,7 +599,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                 }
 
                 //If we have remoting on then we regsiter both the monitor [for context clients] and components configured for remoting access
-                if (lREMOTING_SERVERCONFIGured)
+                if (lRemotingServerConfigured)
                 {
                     //NOTE: In order, to take advantage of marshalling back and forth formatted messages over a channel passed in as a method parameter
                     //on a remote object, you need to make sure that the server AND the client have been configured to listen for incoming messages

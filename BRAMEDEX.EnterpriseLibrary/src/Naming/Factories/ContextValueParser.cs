@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using BRAMEDEX.Common.Util;
 
-using Mono = BRAMEDEX.EnterpriseLibrary.Common.Logging;
+using BRAMEDEX.EnterpriseLibrary.Common.Logging;
 
 namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 	/// <summary>
@@ -190,7 +190,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 											} else {
 												
 												if (ctx != null) {
-													ctx.Log("ContextValueParser:GetStringDefinedObject: Property " + candidate + " not found or has no read access in object of type " + targetObj.GetType().FullName, null, Mono.LogLevel.Error);
+													ctx.Log("ContextValueParser:GetStringDefinedObject: Property " + candidate + " not found or has no read access in object of type " + targetObj.GetType().FullName, null, LogLevel.Error);
 												}
 
 												// A missing or unreadable property ends the walk,
@@ -272,7 +272,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 				return Convert.ChangeType(value, targetType);
 			} catch(Exception ex) {
 				if (ctx != null) {
-					ctx.Log("Could not cast from environment the value " + value + " to argument type " + targetType.ToString(), ex, Mono.LogLevel.Error);
+					ctx.Log("Could not cast from environment the value " + value + " to argument type " + targetType.ToString(), ex, LogLevel.Error);
 				}
 				return null;
 			}
