@@ -159,7 +159,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                     String lValue = (String)mUnresolvedReferences[lKey];
                     try
                     {
-                        ComponentInitializer lComponent = new ComponentInitializer(lKey, lValue, 1);
+                        ComponentInitializer lComponent = new ComponentInitializer(lKey, lValue, ComponentInitializer.TYPE_REF);
                         object lRefObj = ComponentObjectFactory.GetReferencedObjectFromComponentInitializer(lComponent, this);
 
                         String lReferencedName = StringUtils.ExtractFromDelimiters(lKey, "[", "]");

@@ -129,7 +129,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 		{
 			// Type 0 builds a generic list, type 1 a generic dictionary; any other value returns
 			// the initializer unchanged.
-			if(initializer.Type == 0)
+			if(initializer.Type == GenericCollectionInitializer.TYPE_LIST)
 			{
 				object collection = ObjectFactory.CreateGenericList(initializer.GenericType, initializer.GenericValueType);
 				// have to use reflection to add each because we don't know the type ahead of time
@@ -144,7 +144,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 				}
 				return collection;
 			}
-			else if(initializer.Type == 1)
+			else if(initializer.Type == GenericCollectionInitializer.TYPE_DICTIONARY)
 			{
 				object dict = ObjectFactory.CreateGenericDictionary(initializer.GenericType, initializer.GenericKeyType, initializer.GenericValueType);
 				// have to use reflection to add each because we don't know the type ahead of time
