@@ -187,10 +187,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             // usable.
             using (DbCommand sprocCommand = PrepareStoredProcedureCommandInputs(database, storedProcedure, inputObject))
             {
-                System.Data.DataSet ds = null;
-                ds = database.ExecuteDataSet(sprocCommand);
-
-                return ds;
+                return database.ExecuteDataSet(sprocCommand);
             }
         }
 
@@ -199,10 +196,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             ObjectSqlQuery query = ResolveQueryMappings(GetQuery(queryId));
             using (DbCommand command = PrepareCommandInputs(database, query, inputObject))
             {
-                System.Data.DataSet ds = null;
-                ds = database.ExecuteDataSet(command);
-
-                return ds;
+                return database.ExecuteDataSet(command);
             }
         }
 

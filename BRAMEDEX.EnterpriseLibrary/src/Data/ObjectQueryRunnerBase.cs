@@ -379,9 +379,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
         /// <returns></returns>
         protected object GetObjectFromReaderPosition(Database database, IDataReader reader, ObjectSqlMapping mapping, bool recursive)
         {
-            object resultsObject = null;
             Assembly asm = Assembly.Load(mapping.ObjectAssembly);
-            resultsObject = asm.CreateInstance(mapping.ObjectType);
+            object resultsObject = asm.CreateInstance(mapping.ObjectType);
             if (resultsObject != null)
             {
                 foreach (ObjectSqlMappingTable objectTable in mapping.Tables)
@@ -565,9 +564,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Data
             // the caller owns the reader and must close it.
             using (DbCommand cmd = PrepareCommandInputs(database, query, inputObject))
             {
-                IDataReader dataReader = null;
-                dataReader = database.ExecuteReader(cmd);
-                return dataReader;
+                return database.ExecuteReader(cmd);
             }
         }
         #endregion

@@ -337,8 +337,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming {
 			StringCollection sc = new StringCollection();
 			sc.AddRange(comps);
 
-			IName name = new CompositeName(sc);
-			return name;
+			return new CompositeName(sc);
 		}
 
 

@@ -188,9 +188,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                     lResolvedList.Add(lKey);
                 }
 
-                foreach (String lStr in lResolvedList)
+                foreach (String lKey in lResolvedList)
                 {
-                    String lKey = lStr;
                     mUnresolvedReferences.Remove(lKey);
                 }
             }

@@ -55,7 +55,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
 					}
 					else
 					{
-						context = (INamingContext)InitialContext.GetContext( contextId );
+						context = InitialContext.GetContext( contextId );
 						if( context != null && context is InitialContext )
 							return ((InitialContext)context).RegisteredRemoteServices;
 					}

@@ -99,11 +99,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Configuration
 								{
 									if( paramNode.Name == "param" )
 									{
-										// This initializer is built but never stored; only the one
-										// returned by GetComponentInitializer goes into the
-										// collection.
-										ComponentInitializer param = new ComponentInitializer();
-										param.Name = paramNode.Attributes["name"].Value;
 										// get the value and add it to the collection
 										methodParams.Add( GetComponentInitializer( paramNode ) );
 									}

@@ -31,8 +31,8 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 			if (initializer != null) {
 				// The collection and element type names may be written as ${...} references, so
 				// they are resolved to plain type-name strings before the generic type is built.
-				string colType = (string) GetStringDefinedObject(ctx, (string) initializer.GenericType, typeof(string));
-				string valType = (string) GetStringDefinedObject(ctx, (string) initializer.GenericValueType, typeof(string));
+				string colType = (string) GetStringDefinedObject(ctx, initializer.GenericType, typeof(string));
+				string valType = (string) GetStringDefinedObject(ctx, initializer.GenericValueType, typeof(string));
 				if (initializer.Type == GenericCollectionInitializer.TYPE_LIST) {
 					object newList = ObjectFactory.CreateGenericList(colType, valType);
 					foreach (object entry in initializer.Entries) {
@@ -52,7 +52,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 				else if (initializer.Type == GenericCollectionInitializer.TYPE_DICTIONARY) {
 					// A key type is needed only for dictionaries, so it is resolved here and not
 					// with the other two types.
-					string keyType = (string) GetStringDefinedObject(ctx, (string) initializer.GenericKeyType, typeof(string));
+					string keyType = (string) GetStringDefinedObject(ctx, initializer.GenericKeyType, typeof(string));
 					object newDictionary = ObjectFactory.CreateGenericDictionary(colType, keyType, valType);
 					// Entries are cast to KeyValuePair, so a dictionary initializer must hold only
 					// key/value pairs or the cast throws.
@@ -469,8 +469,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming.Factories {
 									try {
 										// Strings go through the ${...} resolver used for
 										// constructors and properties, then Convert.ChangeType.
-										object val = Convert.ChangeType(GetStringDefinedObject(ctx, (string) methodInputs[param.Name], typeof(string)), param.ParameterType);
-										methodArgs[i] = val;
+										methodArgs[i] = Convert.ChangeType(GetStringDefinedObject(ctx, (string) methodInputs[param.Name], typeof(string)), param.ParameterType);
 									} catch {
 										validateArgs = false;
 										// A failed conversion rejects this overload, and the

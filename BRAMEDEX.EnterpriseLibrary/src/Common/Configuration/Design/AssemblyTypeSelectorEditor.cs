@@ -52,11 +52,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 				Debug.Assert( editorService != null, "No editor service; we cannot edit the value" );
 				if( editorService != null )
 				{
-					// This fetches the same service again and is the instance used to show the
-					// dialog.
-					IWindowsFormsEditorService EditorService =
-						(IWindowsFormsEditorService)provider.GetService( typeof(IWindowsFormsEditorService) );
-						
 					// Pass a type class that exists or null
 					// Start out with no type selected
 
@@ -87,7 +82,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
 					{
 						// When the dialog is cancelled, or nothing is picked, the incoming value is
 						// kept as it was.
-						if( EditorService.ShowDialog( typeSelector ) == DialogResult.OK && typeSelector.SelectedType != null )
+						if( editorService.ShowDialog( typeSelector ) == DialogResult.OK && typeSelector.SelectedType != null )
 						{
 							selectedClass = typeSelector.SelectedType;
 						}

@@ -37,7 +37,6 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
                 System.Diagnostics.Debug.Assert( edSvc != null, "No editor service; we cannot edit the value" );
                 if ( edSvc != null )
                 {
-                    IWindowsFormsEditorService windowService = (IWindowsFormsEditorService)provider.GetService( typeof( IWindowsFormsEditorService ) );
                     //Find the value to be set in the destination object
                     string str = (string)value;
 
@@ -45,7 +44,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Common.Configuration.Design
                     {
                         // The value changes only on OK with a selected property; cancel keeps the
                         // original string.
-                        if ( windowService.ShowDialog( ui ) == DialogResult.OK )
+                        if ( edSvc.ShowDialog( ui ) == DialogResult.OK )
                         {
                             if ( ui.SelectedProperty != null )
                             {
