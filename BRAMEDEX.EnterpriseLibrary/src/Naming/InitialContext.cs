@@ -476,7 +476,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
                             subCtxEnv.Add(INITIAL_CONTEXT_FACTORY, myProps[INITIAL_CONTEXT_FACTORY]);
                             subCtxEnv.Add(INITIAL_CONTEXT_FACTORY_ASSEMBLY, myProps[INITIAL_CONTEXT_FACTORY_ASSEMBLY]);
                             string subCtxCnfFileStr = (string)
-                                ContextValueParser.GetStringDefinedObject(myProps, null, (string) subCtxCnf, "".GetType());
+                                ContextValueParser.GetStringDefinedObject(myProps, null, (string) subCtxCnf, typeof(string));
                             subCtxEnv.Add(CONTEXT_SETTINGS_KEY_NAME, subCtxCnfFileStr);
 
                             try
@@ -517,7 +517,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
 
                             subContext = CreateSubcontext((string) candidateCfg.Value);
                         }
-                        if (subContext != null && confKey.ToLower().Equals("initial".ToLower()))
+                        if (subContext != null && confKey.ToLower().Equals("initial"))
                         {
                             this.defaultInitCtx = subContext;
                         }
@@ -885,7 +885,7 @@ namespace BRAMEDEX.EnterpriseLibrary.Naming
 		            lConf.ComponentType.AssemblyName =
 		                (string)
 		                ContextValueParser.GetStringDefinedObject(this.Environment, this, lConf.ComponentType.AssemblyName,
-		                                                          "".GetType());
+		                                                          typeof(string));
 		        }
 		    }
 		    return lConf;
